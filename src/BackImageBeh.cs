@@ -26,7 +26,7 @@ public class BackImageBeh : MonoBehaviour {
     campMap.GetComponent<CampMapBeh>().Create(camp.GetMapProgress());
   }
 
-  public void SetImage(BackImageType newType, Campaign camp)
+  public void SetImage(BackImageType newType, Campaign camp = null)
   {
     Clear();
     color = defaultColor;

@@ -718,9 +718,9 @@ public class BoardAreaBeh : MonoBehaviour
                                         ref blueprint.areas, GameConfig.level.GetRulesPool(),
                                         0, scheme.GetPool(), trRul,
                                         units);
-                // A non-Normal holes rule overrides the random hole flag: only holes or only
+                // A holes rule other than Both overrides the random hole flag: only holes or only
                 // non-holes.
-                if (trRul != null && trRul.holesPartsRule != HolesPartsRule.Normal)
+                if (trRul != null && trRul.holesPartsRule != HolesPartsRule.Both)
                 {
                     isHole = trRul.holesPartsRule == HolesPartsRule.OnlyHoles;
                 }
@@ -1497,7 +1497,7 @@ public class BoardAreaBeh : MonoBehaviour
                         {
                             if (tile1.GetComponent<TileBeh>().isHole != tile2.GetComponent<TileBeh>().isHole)
                             {
-                                if (rules.GetRulesType() == GameRulesType.Lines ||
+                                if (rules.GetRulesType() == GameRulesType.Geometry ||
                                     rules.GetRulesType() == GameRulesType.Sudoku ||
                                     rules.GetRulesType() == GameRulesType.Squares)
                                 {

@@ -64,7 +64,7 @@ public class BoardAreaScheme
     /// Puzzle area: it never moves and has no shift directions, and the split bounds are stored as
     /// given, with no check that minSplits is at most maxSplits.
     /// </summary>
-    public BoardAreaScheme(Palette _palette, int _iMat, int _iBorder, Vector2 _start, int xSize, int ySize, bool _needToWin, int _pool, float _chainSpeed, int minSplits, int maxSplits)
+    public BoardAreaScheme(Palette _palette, int _iMat, int _iBorder, Vector2 _start, int xSize, int ySize, bool _needToWin, int _pool, float _chainSpeed, int minSplits = 0, int maxSplits = 0)
     {
         areaType = BoardAreaType.Puzzle;
         palette = _palette;
@@ -97,7 +97,7 @@ public class BoardAreaScheme
     /// GetRandomShift has at least one candidate when nothing is excluded.
     /// </summary>
     public BoardAreaScheme(Palette _palette, int _iMat, int _iBorder, Vector2 _start, int xSize, int ySize, bool _needToWin, int _pool, BoardAreaFill _fillType,
-        float _chainSpeed, CardinalDirMask _shiftsMask)
+        float _chainSpeed, CardinalDirMask _shiftsMask = null)
     {
         areaType = BoardAreaType.Static;
         palette = _palette;
@@ -120,7 +120,7 @@ public class BoardAreaScheme
         moveDir = new Direction(CardinalDir.None);
         accPerUnit = 0f;
         // The mask is copied so later changes to the caller's mask do not reach this area.
-        shiftsMask = new CardinalDirMask(_shiftsMask);
+        shiftsMask = new CardinalDirMask(_shiftsMask ?? new CardinalDirMask(true, true, true, true));
         if (shiftsMask.AreAllFalse())
         {
             Debug.LogError("Number of possible shifts less than 1. Increased to 1 to fix.");
@@ -181,7 +181,7 @@ public class BoardAreaScheme
     /// from the caller instead of -1.
     /// </summary>
     public BoardAreaScheme(Palette _palette, int _iMat, int _iBorder, Vector2 _start, int xSize, int ySize, bool _needToWin, int _pool, BoardAreaFill _fillType,
-        float _chainSpeed, int _refillLimit, CardinalDir dir, float speed)
+        float _chainSpeed, int _refillLimit, CardinalDir dir, float speed = 0.5f)
     {
         areaType = BoardAreaType.Spring;
         palette = _palette;
@@ -306,7 +306,7 @@ public class BoardAreaScheme
         return tileRotation;
     }
 
-    public void AddCoverSprites(int[] newCovers)
+    public void AddCoverSprites(params int[] newCovers)
     {
         foreach (int it in newCovers)
         {
@@ -423,7 +423,7 @@ public class BoardAreaScheme
     /// A second call replaces the earlier mask after logging. If an index is out of range, the
     /// entries accepted before it stay in the list and the rest are dropped.
     /// </summary>
-    public void AddPaletteMask(bool forHoles, int[] mask)
+    public void AddPaletteMask(bool forHoles, params int[] mask)
     {
         if (mask.Length < 1)
         {

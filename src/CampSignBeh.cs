@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-public delegate void PressedCampSign(int id);
-
 /// <summary>
 /// Clickable campaign sign that shows its completion percentage and a completion badge.
 /// </summary>

@@ -22,7 +22,7 @@ public class Campaign
 
     CampMapProgress campMap;
 
-    public Campaign(CampaignType _campType, int _id, BackImageType _back, bool _showFinalScore, bool blueCombo, CampMapProgress newCampMap, int _iClosedSprite)
+    public Campaign(CampaignType _campType, int _id, BackImageType _back, bool _showFinalScore = false, bool blueCombo = false, CampMapProgress newCampMap = null, int _iClosedSprite = 0)
     {
         levels = new List<GameLevel>();
         campType = _campType;
@@ -174,7 +174,7 @@ public class Campaign
         procent = 0;
         foreach (GameLevel level in levels)
         {
-            if (level.GetStatus() == LevelStatus.Closed)
+            if (level.GetStatus() == LevelCompleteStatus.NotCompleted)
             {
                 finalTime += level.GetWorstTime();
             }
@@ -196,7 +196,7 @@ public class Campaign
         }
         // A medal is given only when the final level is not closed: Gold from 0.8, Silver from
         // 0.5, otherwise Bronze.
-        if (lastLevel.GetStatus() != LevelStatus.Closed)
+        if (lastLevel.GetStatus() != LevelCompleteStatus.NotCompleted)
         {
             finalHat = LevelCompleteStatus.Bronze;
             if (procent >= 0.8)

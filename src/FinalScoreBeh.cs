@@ -139,7 +139,7 @@ public class FinalScoreBeh : MonoBehaviour
 
         // The hat is placed above the panel. Without it, hat stays null so ChangePosition skips
         // it.
-        if (showHat != LevelCompleteStatus.None)
+        if (showHat != LevelCompleteStatus.NotCompleted)
         {
             hat = GameObject.Instantiate(hatBase);
             hat.GetComponent<HatBeh>().Create(showHat, new Vector3(position.x, position.y + hatVerShift, position.z), 0.0f, true, campId);

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System;
 using System.Linq;
-using Extensions;
 
 public partial class GameBeh : MonoBehaviour {
 

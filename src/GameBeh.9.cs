@@ -140,7 +140,7 @@ public partial class GameBeh : MonoBehaviour
             RulesSetup();
 
         // Runs once when the counter reaches 0, then the decrement makes it negative; the state
-        // change away from GameSetup is expected to happen inside this block, or it would repeat
+        // change away from Starting is expected to happen inside this block, or it would repeat
         // every frame.
         if (gameSetupStep <= 0)
         {
@@ -215,7 +215,7 @@ public partial class GameBeh : MonoBehaviour
         }
             
         // During setup, input and button handling are skipped entirely.
-        if (state == GameState.GameSetup)
+        if (state == GameState.Starting)
         {
             GameSetupUpdate();
 
@@ -335,8 +335,8 @@ public partial class GameBeh : MonoBehaviour
                 if (GameConfig.level.IsMultiplayer())
                 {
                     DuelResult duelResult = table.GetComponent<TableBeh>().GetDuelResult(); 
-                    // A tie and a red win go to players 0 and 1; any other result adds no score.
-                    if (duelResult == DuelResult.Tie)
+                    // A blue win and a red win go to players 0 and 1; a draw adds no score.
+                    if (duelResult == DuelResult.BlueWins)
                         campaigns[(int)GameConfig.GameCampaign].IncPlayerScore(0);
                     if (duelResult == DuelResult.RedWins)
                         campaigns[(int)GameConfig.GameCampaign].IncPlayerScore(1);
@@ -350,9 +350,9 @@ public partial class GameBeh : MonoBehaviour
                     {
                         LevelCompleteStatus status = hat.GetComponent<HatBeh>().GetHatType();
 
-                        if (status != LevelCompleteStatus.None)
+                        if (status != LevelCompleteStatus.NotCompleted)
                         {
-                            // Medal to map state: Gold 3, Silver 2, any other non-None medal 1.
+                            // Medal to map state: Gold 3, Silver 2, any other medal 1.
                             int indState = 1;
                             if (status == LevelCompleteStatus.Gold)
                                 indState = 3;

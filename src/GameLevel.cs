@@ -181,7 +181,7 @@ public class GameLevel {
         return available;
     }
 
-    public void AddNextLevel(GameLevel lvl, LevelCompleteStatus neededStatus) {
+    public void AddNextLevel(GameLevel lvl, LevelCompleteStatus neededStatus = LevelCompleteStatus.Bronze) {
         if (lvl == null) {
             Debug.LogError("Trying to add an empty next level.");
             return;

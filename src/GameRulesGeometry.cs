@@ -288,7 +288,7 @@ public class GameRulesGeometry : GameRules
             TileTemplate template = null;
             List<TileTemplate> templateList = isHole ? holeTemplates : partTemplates;
             // Some new tiles are better to create with the templates
-            if (newTileRules != null && newTileRules.poolBeh != PoolBehavior.DontBalancePool) 
+            if (newTileRules != null && newTileRules.poolBeh != PoolBehavior.Random) 
             {
                 List<TileTemplate> prefTemplates = new List<TileTemplate>();
                 // Common and rare searches start from the first template, so ties keep the
@@ -351,7 +351,7 @@ public class GameRulesGeometry : GameRules
             template.IncUsed();
 
             // If template contains several areas already, than select them
-            if (template.type == TileType.RandomAreas) {
+            if (template.type == 0) {
                 nRandomAreas = template.nRandomAreas;
             }
             else {
@@ -377,7 +377,7 @@ public class GameRulesGeometry : GameRules
         int commonAreaStats = isHole ? commonArea.stats.GetHoles(iTablePool) : commonArea.stats.GetParts(iTablePool);
         RulesArea rareArea = commonArea;
         int rareAreaStats = commonAreaStats;
-        if (newTileRules != null && newTileRules.poolBeh != PoolBehavior.DontBalancePool)
+        if (newTileRules != null && newTileRules.poolBeh != PoolBehavior.Random)
         {
             int countAreas = iAreasPool < 0 ? areas.Count : pools[iAreasPool].Count(units);
             for (int i = 0; i < countAreas; i ++) {
@@ -471,7 +471,7 @@ public class GameRulesGeometry : GameRules
             }
 
             int newIndex2 = -1;
-            if (newTileRules != null && newTileRules.poolBeh != PoolBehavior.DontBalancePool)
+            if (newTileRules != null && newTileRules.poolBeh != PoolBehavior.Random)
             {
                 // A chance of exactly 1 skips the random draw so the balancing rule always
                 // applies.

@@ -242,7 +242,7 @@ public class GameRulesSquares : GameRules
             for (int k = 0; k < tileTemplates[i].templates.Count; k++)
             {
                 //only fixed templates
-                if (partTemplates[tileTemplates[i].templates[k]].type != (int)GameRulesTemplateType.Fixed)
+                if (partTemplates[tileTemplates[i].templates[k]].type != 1)
                 {
                     Debug.Log("Random templates are not supported in squares rules.");
                     return;
@@ -366,9 +366,9 @@ public class GameRulesSquares : GameRules
 
             rndTemplate.IncUsed();
 
-            // Non-RandomBorderless templates return their fixed areas at once; RandomBorderless
-            // only supplies how many random areas to draw below.
-            if (rndTemplate.type != (int)GameRulesTemplateType.RandomBorderless)
+            // Fixed templates (type 1) return their areas at once; random ones (type 0)
+            // only supply how many random areas to draw below.
+            if (rndTemplate.type != 0)
             {
                 //fill list with this template parts (usually it will be used as a hole)
                 foreach (int area in rndTemplate.areas)

@@ -201,7 +201,7 @@ public class GameRulesSudoku : GameRules
         // tile is emptied every pass by the two loops below, so each GetRandomTile call starts
         // from an empty list.
         while (nTiles > 0) {
-            GetRandomTile(ref tile, iAreasPool, (int)TileType.Part, iTablePool, newTileRules, units);
+            GetRandomTile(ref tile, iAreasPool, 1, iTablePool, newTileRules, units);
 
             // Random.Range on ints excludes the top value, hence the + 1 to include defMaxSplits.
             int nSplits = Random.Range(defMinSplits, defMaxSplits + 1);

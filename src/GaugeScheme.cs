@@ -20,7 +20,7 @@ public class GaugeScheme
     /// Stores how the gauge moves, how many tiles fill it, and its fluid and arrow fall times in
     /// seconds.
     /// </summary>
-    public GaugeScheme(CardinalDir _dir, int _tilesToComplete, bool _useArrow, float _arrowFallInSec, float _fluidFallInSec, ComboRules _comboRules)
+    public GaugeScheme(CardinalDir _dir, int _tilesToComplete, bool _useArrow = false, float _arrowFallInSec = 0f, float _fluidFallInSec = 0f, ComboRules _comboRules = ComboRules.NoCombo)
     {
         dir = _dir;
         tilesToComplete = _tilesToComplete;

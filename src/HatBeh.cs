@@ -68,8 +68,8 @@ public class HatBeh : MonoBehaviour
 
         hatType = _hatType;
 
-        // InProcess has no hat; it falls back to bronze.
-        if (hatType == LevelCompleteStatus.InProcess)
+        // NotCompleted has no hat; it falls back to bronze.
+        if (hatType == LevelCompleteStatus.NotCompleted)
         {
             Debug.LogError("Wrong type of the timer hat.");
             hatType = LevelCompleteStatus.Bronze;

@@ -108,9 +108,9 @@ public class MapBeh : MonoBehaviour {
 
         List<GameLevel> levelsToOpen = new List<GameLevel>();
 
-        // A non-original hat opens further levels; those are then marked as newly opened on their
+        // A hat with a medal opens further levels; those are then marked as newly opened on their
         // markers.
-        if (completeHat && completeHat.GetComponent<HatBeh>().GetHatType() != HatType.Original)
+        if (completeHat && completeHat.GetComponent<HatBeh>().GetHatType() != LevelCompleteStatus.NotCompleted)
             GameConfig.level.OpenNextLevelsByStatus(levelsToOpen, completeHat.GetComponent<HatBeh>().GetHatType());
 
         Destroy(slideScreen);

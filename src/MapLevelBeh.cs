@@ -100,7 +100,7 @@ public class MapLevelBeh : MonoBehaviour
       if ( level.IsMultiplayer() == false )
       {
         //Level has status
-        if ( level.GetStatus() != HatType.Nothing )
+        if ( level.GetStatus() != LevelCompleteStatus.NotCompleted )
         {
           //Create complete hat
           hat = Instantiate(hatBase);

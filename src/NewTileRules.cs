@@ -14,7 +14,7 @@ public class NewTileRules
     /// <summary>
     /// Holds how holes are filled and how the tile pool behaves, with that behaviour's chance.
     /// </summary>
-    public NewTileRules(HolesPartsRule _holesPartsRule, PoolBehavior _poolBeh, float _poolBehChance)
+    public NewTileRules(HolesPartsRule _holesPartsRule, PoolBehavior _poolBeh = PoolBehavior.Random, float _poolBehChance = 1f)
     {
         holesPartsRule = _holesPartsRule;
         poolBeh = _poolBeh;

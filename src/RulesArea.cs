@@ -494,7 +494,7 @@ public abstract class GameRules {
         bool isHole;
 
         if (forceHolePart == 0) {
-            if (newTileRules != null && newTileRules.holesPartsRule != HolesPartsRule.RandomHolesParts) {
+            if (newTileRules != null && newTileRules.holesPartsRule != HolesPartsRule.Both) {
                 isHole = newTileRules.holesPartsRule == HolesPartsRule.OnlyHoles;
             } else {
                 switch (countTilesOrParts) {

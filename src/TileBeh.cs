@@ -3,16 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-public enum TileState
-{
-    NotActive,
-    Active,
-    Removing,
-    PartsFlyBeforeRemove,
-    Done
-}
-
-
 /// <summary>
 /// A board tile holding sprite parts; a click pairs it with the player's selected tile to fill
 /// holes or merge parts, then it rotates, fades and hands itself to the destroyer.
@@ -627,7 +617,7 @@ public class TileBeh : MonoBehaviour
     }
 
     /// <summary>
-    /// Pairs this tile with the player's current selection: hole and shape, merge under square or
+    /// Pairs this tile with the player's current selection: hole and shape, merge under geometry, square or
     /// sudoku rules, or merge numbers; otherwise the click just moves the selection.
     /// </summary>
     public void Click()
@@ -708,7 +698,7 @@ public class TileBeh : MonoBehaviour
 
             if ((!otherSelected.isHole) && (!isHole))
             {
-                if ((rules.GetRulesType() == GameRulesType.SquaresClassic) || (rules.GetRulesType() == GameRulesType.Squares) || (rules.GetRulesType() == GameRulesType.Sudoku))
+                if ((rules.GetRulesType() == GameRulesType.Geometry) || (rules.GetRulesType() == GameRulesType.Squares) || (rules.GetRulesType() == GameRulesType.Sudoku))
                 {
                     bool conflict = false;
                     foreach (GameObject curOtherTilePart in otherSelected.parts)
