@@ -10,40 +10,40 @@ using UnityEngine.UI;
 
 public class SceneBuilder
 {
-    /// <summary>Components of a prefab, beside its SpriteRenderer, by "Behaviour.field".</summary>
+    /// <summary>Components of a prefab by "Behaviour.field"; any other prefab is a plain SpriteRenderer.</summary>
     static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>
     {
-        ["GameBeh.buttonBase"] = new[] { typeof(ButtonBeh), typeof(BoxCollider2D) },
+        ["GameBeh.buttonBase"] = new[] { typeof(SpriteRenderer), typeof(ButtonBeh), typeof(BoxCollider2D) },
         ["GameBeh.borderBase"] = new[] { typeof(BorderBeh) },
         ["GameBeh.genMeterBase"] = new[] { typeof(GenerateMeterBeh) },
-        ["GameBeh.fadeScreenBase"] = new[] { typeof(FadeScreenBeh) },
-        ["GameBeh.campSignBase"] = new[] { typeof(CampSignBeh), typeof(BoxCollider2D) },
+        ["GameBeh.fadeScreenBase"] = new[] { typeof(SpriteRenderer), typeof(FadeScreenBeh) },
+        ["GameBeh.campSignBase"] = new[] { typeof(SpriteRenderer), typeof(CampSignBeh), typeof(BoxCollider2D) },
         ["CampSignBeh.hatBase"] = new[] { typeof(HatBeh) },
-        ["HatBeh.hatGlowBase"] = new[] { typeof(HatGlowBeh) },
+        ["HatBeh.hatGlowBase"] = new[] { typeof(SpriteRenderer), typeof(HatGlowBeh) },
         ["BackImageBeh.campMapBase"] = new[] { typeof(CampMapBeh) },
-        ["MapBeh.mapLevelBase"] = new[] { typeof(MapLevelBeh), typeof(BoxCollider2D) },
-        ["MapBeh.fadeScreenBase"] = new[] { typeof(FadeScreenBeh) },
+        ["MapBeh.mapLevelBase"] = new[] { typeof(SpriteRenderer), typeof(MapLevelBeh), typeof(BoxCollider2D) },
+        ["MapBeh.fadeScreenBase"] = new[] { typeof(SpriteRenderer), typeof(FadeScreenBeh) },
         ["MapBeh.slideScreenBase"] = new[] { typeof(SlideScreenBeh), typeof(BoxCollider2D) },
         ["MapBeh.finalScoreBase"] = new[] { typeof(FinalScoreBeh) },
-        ["MapBeh.btnExitBase"] = new[] { typeof(btnExitBeh), typeof(BoxCollider2D) },
+        ["MapBeh.btnExitBase"] = new[] { typeof(SpriteRenderer), typeof(btnExitBeh), typeof(BoxCollider2D) },
         ["MapBeh.timeBase"] = new[] { typeof(LevelTimeBeh) },
         ["FinalScoreBeh.hatBase"] = new[] { typeof(HatBeh) },
         ["MapLevelBeh.hatBase"] = new[] { typeof(HatBeh) },
         ["MapLevelBeh.levelTimeBase"] = new[] { typeof(LevelTimeBeh) },
         ["MapLevelBeh.progressBase"] = new[] { typeof(MapLevelProgBeh) },
-        ["TableBeh.gameTile"] = new[] { typeof(TileBeh), typeof(BoxCollider2D) },
-        ["TileBeh.tilePart"] = new[] { typeof(PartBeh), typeof(TrailRenderer) },
+        ["TableBeh.gameTile"] = new[] { typeof(SpriteRenderer), typeof(TileBeh), typeof(BoxCollider2D) },
+        ["TileBeh.tilePart"] = new[] { typeof(SpriteRenderer), typeof(PartBeh), typeof(TrailRenderer) },
         ["TileBeh.DebugCoordsBase"] = new[] { typeof(DebugCoordsBeh) },
         ["TableBeh.boardArea"] = new[] { typeof(BoardAreaBeh) },
         ["BoardAreaBeh.progressGaugeBase"] = new[] { typeof(ProgressGaugeBeh) },
-        ["ProgressGaugeBeh.baseStar"] = new[] { typeof(StarBeh), typeof(TrailRenderer) },
-        ["ProgressGaugeBeh.baseBlueStar"] = new[] { typeof(StarBeh), typeof(TrailRenderer) },
+        ["ProgressGaugeBeh.baseStar"] = new[] { typeof(SpriteRenderer), typeof(StarBeh), typeof(TrailRenderer) },
+        ["ProgressGaugeBeh.baseBlueStar"] = new[] { typeof(SpriteRenderer), typeof(StarBeh), typeof(TrailRenderer) },
         ["ProgressGaugeBeh.arrowBaseObject"] = new[] { typeof(ArrowGaugeBeh) },
         ["TableBeh.timerBase"] = new[] { typeof(TimeMeterBeh) },
         ["TimeMeterBeh.TimerHatBase"] = new[] { typeof(HatBeh) },
         ["TimeMeterBeh.levelTimeBase"] = new[] { typeof(LevelTimeBeh) },
-        ["TableBeh.fadeScreenBase"] = new[] { typeof(FadeScreenBeh) },
-        ["TableBeh.btnExitBase"] = new[] { typeof(btnExitBeh), typeof(BoxCollider2D) },
+        ["TableBeh.fadeScreenBase"] = new[] { typeof(SpriteRenderer), typeof(FadeScreenBeh) },
+        ["TableBeh.btnExitBase"] = new[] { typeof(SpriteRenderer), typeof(btnExitBeh), typeof(BoxCollider2D) },
         ["TableBeh.genMeterBase"] = new[] { typeof(GenerateMeterBeh) },
     };
 
@@ -196,11 +196,13 @@ public class SceneBuilder
     GameObject Prefab(string key, int depth)
     {
         GameObject prefab = new GameObject(key);
-        prefab.AddComponent<SpriteRenderer>();
         List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        if (prefabs.TryGetValue(key, out Type[] types))
-            foreach (Type t in types)
-                if (prefab.AddComponent(t) is MonoBehaviour behaviour) behaviours.Add(behaviour);
+        foreach (Type t in prefabs.TryGetValue(key, out Type[] types) ? types : new[] { typeof(SpriteRenderer) })
+        {
+            Component c = prefab.AddComponent(t);
+            if (c is SpriteRenderer renderer) renderer.sprite = Blank(key);
+            if (c is MonoBehaviour behaviour) behaviours.Add(behaviour);
+        }
         if (colliders.TryGetValue(key, out Vector2 size)) prefab.GetComponent<BoxCollider2D>().SetBox(size, new Vector2(0f, 0f));
         if (key == "TableBeh.gameTile") prefab.tag = "BaseTile";
         Engine.HoldAsPrefab(prefab);
