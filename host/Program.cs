@@ -98,6 +98,12 @@ public static class Program
         foreach (Image i in Engine.Find<Image>())
             if (i.sprite) Console.WriteLine($"image {i.gameObject.name}: {i.sprite.name}");
         foreach (Text t in Engine.Find<Text>()) Console.WriteLine($"text {t.gameObject.name}: {t.text}");
+        // btnMusic and btnSounds sit on cnvSettings, which the game keeps hidden: their texts are listed too.
+        foreach (GameObject button in new[] { scene.Sound.btnMusic, scene.Sound.btnSounds })
+        {
+            Text t = button.GetComponentInChildren<Text>();
+            if (!Engine.Find<Text>().Contains(t)) Console.WriteLine($"text {t.gameObject.name} (hidden): {t.text}");
+        }
         AudioSource music = scene.Sound.srcMusic;
         Console.WriteLine("music: " + (music.isPlaying ? music.clip.name : "none"));
     }

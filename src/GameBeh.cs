@@ -113,7 +113,7 @@ public partial class GameBeh : MonoBehaviour {
         cnvSaves.SetActive(false);
     }
     public void ExitSettingsButton() {
-        SwitchToMenuState();
+        ClearButtons(); SwitchToMenuState();
     }
     /// <summary>
     /// Rebuilds the main menu from scratch. Camp signs are destroyed here, but existing buttons are
