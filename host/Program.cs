@@ -92,8 +92,12 @@ public static class Program
             if (!r.enabled || !r.sprite) continue;
             Vector3 p = r.transform.position;
             Color c = r.color;
+            // Tile and part art is drawn at run time, unnamed: named here by what it shows (a hole or a tile, the part's area).
+            string sprite = r.sprite.name;
+            if (sprite == "" && r.GetComponent<TileBeh>()) sprite = r.GetComponent<TileBeh>().isHole ? "hole" : "tile";
+            if (sprite == "" && r.GetComponent<PartBeh>()) sprite = "part " + r.GetComponent<PartBeh>().type;
             Console.WriteLine(FormattableString.Invariant(
-                $"{r.gameObject.name,-40} {r.sprite.name,-26} ({p.x:0.##}, {p.y:0.##}, {p.z:0.##}) rgba({c.r:0.##}, {c.g:0.##}, {c.b:0.##}, {c.a:0.##})"));
+                $"{r.gameObject.name,-40} {sprite,-26} ({p.x:0.##}, {p.y:0.##}, {p.z:0.##}) rgba({c.r:0.##}, {c.g:0.##}, {c.b:0.##}, {c.a:0.##})"));
         }
         foreach (Image i in Engine.Find<Image>())
             if (i.sprite) Console.WriteLine($"image {i.gameObject.name}: {i.sprite.name}");
@@ -106,5 +110,6 @@ public static class Program
         }
         AudioSource music = scene.Sound.srcMusic;
         Console.WriteLine("music: " + (music.isPlaying ? music.clip.name : "none"));
+        Console.WriteLine($"ads: banners requested {GoogleMobileAds.Api.BannerView.Requested}, interstitials shown {GoogleMobileAds.Api.InterstitialAd.Shown}");
     }
 }

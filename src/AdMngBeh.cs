@@ -41,6 +41,9 @@ public class AdMngBeh : MonoBehaviour {
     #else
       string appId = iPhoneAppID;
     #endif
+
+    MobileAds.Initialize(appId);
+    ready = true;
   }
 
   private void RequestInterstitial()

@@ -453,12 +453,12 @@ public class BoardAreaBeh : MonoBehaviour
     }
 
     /// <summary>
-    /// Static areas are complete when empty. Other areas are complete from the gauge, or, without a
+    /// Puzzle areas are complete when empty. Other areas are complete from the gauge, or, without a
     /// gauge, only on time levels.
     /// </summary>
     public bool IsComplete()
     {
-        if (scheme.GetAreaType() == BoardAreaType.Static)
+        if (scheme.GetAreaType() == BoardAreaType.Puzzle)
         {
             return tiles.Count == 0;
         }

@@ -19,16 +19,159 @@ public class Play : IDisposable
     public void Start()
     {
         Scene = SceneBuilder.Build(SaveFolder);
+        // A new process starts with no tile selected; a selection left by an earlier test's scene would pair with the next tap.
+        foreach (string name in new[] { "selected1", "selected2", "selectedGlow1", "selectedGlow2" })
+            typeof(TileBeh).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Engine.Frames(30);
     }
 
     public void Tap(float x, float y) { Engine.Tap(new Vector2(x, y)); Input(); }
+    /// <summary>Taps at every point in one frame, as several fingers (two players) do.</summary>
+    public void Tap(params Vector2[] points) { Engine.Tap(points); Input(); }
     public void Key() { Engine.Key(KeyCode.Escape); Input(); }
 
     static void Input()
     {
         while (Engine.HasPendingInput) Engine.Frame();
         Engine.Frame();
+    }
+
+    // ---- getting to a level as a player does ----
+
+    /// <summary>Picks the first save slot: the main menu shows.</summary>
+    public void ChooseSlot() { Tap(-3, -1); Engine.Frames(60); }
+
+    /// <summary>From the main menu: Levels (free play), its map opens.</summary>
+    public void OpenFreeLevels() { Tap(0, -1); Engine.Frames(60); }
+
+    /// <summary>From the main menu: Campaign, then the original campaign's sign; its map opens.</summary>
+    public void OpenOriginalCampaign() { Tap(-2.5f, -1); Engine.Frames(60); Tap(-3, 0); Engine.Frames(60); }
+
+    public static TableBeh Table => Engine.Find<TableBeh>()[0];
+
+    /// <summary>The map level drawn with the level's map sprite (mapLevelSprites[N], N the level's number).</summary>
+    public static MapLevelBeh MapLevel(int mapSprite) =>
+        Engine.Find<MapLevelBeh>().FirstOrDefault(m => m.GetComponent<SpriteRenderer>().sprite.name == "mapLevelSprites[" + mapSprite + "]");
+
+    /// <summary>Drags the map until the level is on screen, taps it and waits until its board is in play.</summary>
+    public void StartLevel(int mapSprite)
+    {
+        for (int i = 0; i < 40 && Math.Abs(MapLevel(mapSprite).transform.position.x) > 4; i++)
+        {
+            float x = MapLevel(mapSprite).transform.position.x;
+            Engine.Drag(new Vector2(x > 0 ? 4 : -4, -4.5f), new Vector2(x > 0 ? -4 : 4, -4.5f));
+            Input();
+        }
+        Vector3 at = MapLevel(mapSprite).transform.position;
+        Tap(at.x, at.y);
+        WaitFor(() => Table.GetState() == TableState.Playing, 3000);
+    }
+
+    /// <summary>Runs frames until the condition holds (or the limit passes); true if it holds.</summary>
+    public static bool WaitFor(Func<bool> condition, int maxFrames)
+    {
+        for (int i = 0; i < maxFrames && !condition(); i++) Engine.Frame();
+        return condition();
+    }
+
+    // ---- the board ----
+
+    /// <summary>Board tiles that a tap reaches now: live, active, with their collider on and on screen.</summary>
+    public static List<TileBeh> Tiles() =>
+        Engine.Find<TileBeh>().Where(t => t.state == TileState.Active && t.GetComponent<BoxCollider2D>().enabled && !t.IsInChain()
+            && Math.Abs(t.transform.position.x) < 8.5f && Math.Abs(t.transform.position.y) < 4.8f).ToList();
+
+    public static List<int> Types(TileBeh t) => t.parts.Select(p => p.GetComponent<PartBeh>().type).OrderBy(x => x).ToList();
+
+    /// <summary>A shape tile whose parts are just the parts of a hole tile: tapping both fills the hole.</summary>
+    public static (TileBeh shape, TileBeh hole)? FullMatch()
+    {
+        List<TileBeh> tiles = Tiles();
+        foreach (TileBeh hole in tiles.Where(t => t.isHole))
+            foreach (TileBeh shape in tiles.Where(t => !t.isHole))
+                if (Types(shape).SequenceEqual(Types(hole))) return (shape, hole);
+        return null;
+    }
+
+    /// <summary>A shape tile whose parts are some, not all, of a hole tile's parts: in a non-strict area tapping both cuts them out.</summary>
+    public static (TileBeh shape, TileBeh hole)? PartialMatch()
+    {
+        List<TileBeh> tiles = Tiles();
+        foreach (TileBeh hole in tiles.Where(t => t.isHole && !t.brdAreaScheme.IsStrictHoles()))
+            foreach (TileBeh shape in tiles.Where(t => !t.isHole && !t.brdAreaScheme.IsStrictHoles()))
+                if (Types(shape).Count < Types(hole).Count && Types(shape).All(Types(hole).Contains)) return (shape, hole);
+        return null;
+    }
+
+    /// <summary>Two tiles of one player whose parts have no conflict under the level's rules: tapping both merges them.</summary>
+    public static bool Conflict(TileBeh a, TileBeh b) =>
+        Types(a).Any(x => Types(b).Any(y => a.rules.HasConflictWithArea(y, x)));
+
+    /// <summary>Taps the tile where it is drawn.</summary>
+    public void TapTile(TileBeh t) => Tap(t.transform.position.x, t.transform.position.y);
+
+    /// <summary>The number that a tile of the numbers rules shows (areas 0-9 units alone, 10-19 tens, 20-29 units).</summary>
+    public static int Number(TileBeh t) => Types(t).Sum(a => a < 10 ? a : a < 20 ? (a - 10) * 10 : a - 20);
+
+    /// <summary>
+    /// Tiles to tap in turn for a move that makes progress, as a player who sees the whole board plays:
+    /// a shape into its hole; else (numbers) parts that add up to a hole's number; else (squares, sudoku)
+    /// parts without conflict that make a full set. Null when the board holds no such move.
+    /// </summary>
+    public static List<TileBeh> Move()
+    {
+        var match = FullMatch() ?? PartialMatch();
+        if (match != null) return new List<TileBeh> { match.Value.shape, match.Value.hole };
+        List<TileBeh> parts = Tiles().Where(t => !t.isHole).ToList();
+        GameRules rules = parts.Count > 0 ? parts[0].rules : null;
+        if (rules is GameRulesNumbers)
+        {
+            foreach (TileBeh hole in Tiles().Where(t => t.isHole))
+            {
+                budget = 20000;
+                List<TileBeh> group = Group(parts, new List<TileBeh>(), 0, g => g.Sum(Number) == Number(hole), g => g.Sum(Number) > Number(hole));
+                if (group != null) return group.Append(hole).ToList();
+            }
+        }
+        budget = 200000;
+        if (rules is GameRulesSudoku sudoku)
+            return Group(parts, new List<TileBeh>(), 0, g => sudoku.CheckFullSet(g.SelectMany(Types).ToList()), g => false);
+        if (rules is GameRulesSquares squares)
+            return Group(parts, new List<TileBeh>(), 0, g => squares.CheckFullSet(g.SelectMany(Types).ToList()), g => false);
+        return null;
+    }
+
+    static int budget;
+
+    /// <summary>Depth-first: two or more tiles from 'from' (index on), no two in conflict, that make 'done' true.</summary>
+    static List<TileBeh> Group(List<TileBeh> from, List<TileBeh> group, int start, Func<List<TileBeh>, bool> done, Func<List<TileBeh>, bool> over)
+    {
+        if (group.Count >= 2 && done(group)) return new List<TileBeh>(group);
+        if (over(group) || group.Count >= 8 || --budget < 0) return null;
+        for (int i = start; i < from.Count; i++)
+        {
+            if (!(from[i].rules is GameRulesNumbers) && group.Any(t => Conflict(t, from[i]))) continue;
+            group.Add(from[i]);
+            List<TileBeh> found = Group(from, group, i + 1, done, over);
+            group.RemoveAt(group.Count - 1);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    /// <summary>Plays moves until the level leaves play (or no move is left, or the limit passes).</summary>
+    public int PlayToEnd(int maxMoves)
+    {
+        int moves = 0;
+        while (moves < maxMoves && Table.GetState() == TableState.Playing)
+        {
+            List<TileBeh> move = Move();
+            if (move == null) { Engine.Frames(30); if (Move() == null) break; continue; }
+            foreach (TileBeh t in move) TapTile(t);
+            moves++;
+            Engine.Frames(5);
+        }
+        return moves;
     }
 
     /// <summary>Names of the sprites drawn by the live objects whose name starts with the given prefab's.</summary>

@@ -1,0 +1,109 @@
+// The rules that level play rests on: a match, a partial match, a conflict, a merge.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RulesTests
+{
+    static readonly int[] digits = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 };
+
+    /// <summary>Numbers: parts merge into the number of their sum, drawn as one digit or tens and units areas.</summary>
+    [Theory]
+    [InlineData(new[] { 3, 4 }, new[] { 7 })]
+    [InlineData(new[] { 7, 8 }, new[] { 11, 25 })]
+    [InlineData(new[] { 14, 22, 9 }, new[] { 15, 21 })]   // 42 + 9 = 51
+    [InlineData(new[] { 19, 29, 0 }, new[] { 19, 29 })]    // 99 still shows
+    public void NumbersMergeBySum(int[] parts, int[] merged)
+    {
+        List<TileArea> tile = new List<TileArea>();
+        Assert.True(new GameRulesNumbers(digits, 0.2f, 1, 9, 10, 18).MergeTwoTiles(parts.ToList(), ref tile));
+        Assert.Equal(merged, tile.Select(a => a.area));
+    }
+
+    [Fact]
+    public void NumbersAboveNinetyNineDoNotMerge()
+    {
+        List<TileArea> tile = new List<TileArea>();
+        Assert.False(new GameRulesNumbers(digits, 0.2f, 1, 9, 10, 18).MergeTwoTiles(new List<int> { 19, 29, 1 }, ref tile));
+        Assert.Empty(tile);
+    }
+
+    /// <summary>Sudoku: area = row * 27 + col * 9 + slot; one slot per digit line, one cell per 3x3 block.</summary>
+    [Theory]
+    [InlineData(0, 9 + 0, true)]      // the same slot in two blocks
+    [InlineData(0, 1, true)]          // two slots of one block
+    [InlineData(0, 9 + 1, false)]     // another slot in another block
+    public void SudokuConflicts(int area1, int area2, bool conflict)
+    {
+        GameRulesSudoku rules = new GameRulesSudoku(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 });
+        Assert.Equal(conflict, rules.HasConflictWithArea(area1, area2));
+        Assert.Equal(conflict, rules.HasConflictWithArea(area2, area1));
+    }
+
+    [Fact]
+    public void SudokuAFullSetHasEverySlotOnce()
+    {
+        GameRulesSudoku rules = new GameRulesSudoku(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 });
+        // Block b (row b / 3, column b % 3) holds slot (b + 4) % 9.
+        List<int> full = Enumerable.Range(0, 9).Select(b => b / 3 * 27 + b % 3 * 9 + (b + 4) % 9).ToList();
+        Assert.True(rules.CheckFullSet(full));
+        Assert.False(rules.CheckFullSet(full.Take(8).ToList()));
+    }
+
+    [Fact]
+    public void SquaresAFullSetCoversTheCheckedSquares()
+    {
+        GameRulesSquares rules = new GameRulesSquares(23);
+        for (int i = 0; i < 24; i++)
+        {
+            RulesArea area = new RulesArea(0, new Vector2(0, 0));
+            area.AddConflict(i);
+            rules.AddArea(area);
+        }
+        Assert.True(rules.HasConflictWithArea(5, 5));
+        Assert.False(rules.HasConflictWithArea(5, 6));
+        Assert.True(rules.CheckFullSet(Enumerable.Range(0, 23).ToList()));
+        Assert.False(rules.CheckFullSet(Enumerable.Range(1, 23).ToList()));
+    }
+
+    /// <summary>
+    /// Two tapped tiles that do not fit are both left as they were, and the second one is selected:
+    /// a shape not in the hole (geometry, level 1), a shape that is only part of a hole in a strict area
+    /// (35), a part whose number is not the hole's (numbers, 39), two conflicting parts (sudoku, 50).
+    /// </summary>
+    [Theory]
+    [InlineData(1)]
+    [InlineData(35)]
+    [InlineData(39)]
+    [InlineData(50)]
+    public void ATapOnTwoTilesThatDoNotFitLeavesBoth(int level)
+    {
+        using Play play = new Play();
+        play.ChooseSlot();
+        play.Scene.Game.DebugButtonOpenAllLevels();
+        play.OpenOriginalCampaign();
+        play.StartLevel(level);
+        List<TileBeh> tiles = Play.Tiles();
+        IEnumerable<(TileBeh a, TileBeh b)> pairs = from a in tiles from b in tiles where a != b select (a, b);
+        (TileBeh first, TileBeh second) = level switch
+        {
+            1 => pairs.First(p => !p.a.isHole && p.b.isHole && !Play.Types(p.a).All(Play.Types(p.b).Contains)),
+            35 => pairs.First(p => !p.a.isHole && p.b.isHole && p.a.brdAreaScheme.IsStrictHoles()
+                && Play.Types(p.a).Count < Play.Types(p.b).Count && Play.Types(p.a).All(Play.Types(p.b).Contains)),
+            39 => pairs.First(p => !p.a.isHole && p.b.isHole && Play.Number(p.a) != Play.Number(p.b)),
+            _ => pairs.First(p => Play.Conflict(p.a, p.b)),
+        };
+        List<int> firstTypes = Play.Types(first), secondTypes = Play.Types(second);
+
+        play.TapTile(first);
+        play.TapTile(second);
+        Engine.Frames(10);
+        Assert.Equal(TileState.Active, first.state);
+        Assert.Equal(TileState.Active, second.state);
+        Assert.Equal(firstTypes, Play.Types(first));
+        Assert.Equal(secondTypes, Play.Types(second));
+        Assert.Same(second, second.GetSelected());
+        Assert.Empty(Engine.Errors);
+    }
+}
