@@ -60,6 +60,15 @@ public class TitleScreensTests : IDisposable
 
     void WaitForFades() => Engine.Frames(70);
 
+    void StartFirstOriginalLevel()
+    {
+        Tap(CampaignButton);
+        Tap(OriginalSign);
+        WaitForFades();
+        play.Tap(0f, 0f);
+        Engine.Frames(200);
+    }
+
     [Fact]
     public void SetupEndsOnTheSaveSlotsWithEachSlotsTutorialOriginalAndWinterPercentages()
     {
@@ -237,11 +246,7 @@ public class TitleScreensTests : IDisposable
         play.Scene.Game.DebugButtonSwitchDebug();
         Engine.Frames(1);
         Assert.True(GameConfig.inDebug);
-        Tap(CampaignButton);
-        Tap(OriginalSign);
-        WaitForFades();
-        play.Tap(0f, 0f);
-        Engine.Frames(200);
+        StartFirstOriginalLevel();
         int tiles = Engine.Find<TileBeh>().Count;
         Assert.True(tiles > 0);
         Assert.Equal(tiles, Engine.Find<DebugCoordsBeh>().Count);
@@ -253,11 +258,7 @@ public class TitleScreensTests : IDisposable
         play.Scene.Game.DebugButtonSwitchDebug();
         Engine.Frames(1);
         Assert.False(GameConfig.inDebug);
-        Tap(CampaignButton);
-        Tap(OriginalSign);
-        WaitForFades();
-        play.Tap(0f, 0f);
-        Engine.Frames(200);
+        StartFirstOriginalLevel();
         Assert.NotEmpty(Engine.Find<TileBeh>());
         Assert.Empty(Engine.Find<DebugCoordsBeh>());
         Assert.Empty(Engine.Errors);
