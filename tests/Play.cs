@@ -25,7 +25,7 @@ public class Play : IDisposable
         Engine.Frames(30);
     }
 
-    public void Tap(float x, float y) { Engine.Tap(new Vector2(x, y)); Input(); }
+    public void Tap(float x, float y) => Tap(new Vector2(x, y));
     /// <summary>Taps at every point in one frame, as several fingers (two players) do.</summary>
     public void Tap(params Vector2[] points) { Engine.Tap(points); Input(); }
     public void Key() { Engine.Key(KeyCode.Escape); Input(); }

@@ -44,8 +44,6 @@ namespace UnityEngine
             Random.rng = new System.Random(randomSeed);
         }
 
-        public static void SetScreen(int width, int height) { Screen.w = width; Screen.h = height; }
-
         internal static void Register(GameObject go) => objects.Add(go);
         internal static void Register(Component c) => components.Add(c);
 
