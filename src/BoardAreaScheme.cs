@@ -181,7 +181,7 @@ public class BoardAreaScheme
     /// from the caller instead of -1.
     /// </summary>
     public BoardAreaScheme(Palette _palette, int _iMat, int _iBorder, Vector2 _start, int xSize, int ySize, bool _needToWin, int _pool, BoardAreaFill _fillType,
-        float _chainSpeed, int _refillLimit, CardinalDir dir, float speed = 0.5f)
+        float _chainSpeed, int _refillLimit, CardinalDir dir, float speed = 0f)
     {
         areaType = BoardAreaType.Spring;
         palette = _palette;

@@ -194,7 +194,7 @@ public class Campaign
         {
             lastLevel = levels[iFinalLevel];
         }
-        // A medal is given only when the final level is not closed: Gold from 0.8, Silver from
+        // A medal is given only when the final level is not completed: Gold from 0.8, Silver from
         // 0.5, otherwise Bronze.
         if (lastLevel.GetStatus() != LevelCompleteStatus.NotCompleted)
         {

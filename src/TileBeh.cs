@@ -617,8 +617,8 @@ public class TileBeh : MonoBehaviour
     }
 
     /// <summary>
-    /// Pairs this tile with the player's current selection: hole and shape, merge under geometry, square or
-    /// sudoku rules, or merge numbers; otherwise the click just moves the selection.
+    /// Pairs this tile with the player's current selection: hole and shape, merge under geometry,
+    /// square or sudoku rules, or merge numbers; otherwise the click just moves the selection.
     /// </summary>
     public void Click()
     {
