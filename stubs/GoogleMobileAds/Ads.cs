@@ -7,8 +7,7 @@ namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
-        public static string AppId { get; private set; }
-        public static void Initialize(string appId) => AppId = appId;
+        public static void Initialize(string appId) { }
     }
 
     public class AdSize
@@ -25,24 +24,20 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
     public class CustomNativeEventArgs : EventArgs { }
 
     public class BannerView
     {
         public static int Requested { get; private set; }
-        public bool Visible { get; private set; }
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
-        public void LoadAd(AdRequest request) { Requested++; Visible = true; }
-        public void Show() => Visible = true;
-        public void Hide() => Visible = false;
-        public void Destroy() => Visible = false;
+        public void LoadAd(AdRequest request) => Requested++;
+        public void Show() { }
+        public void Hide() { }
+        public void Destroy() { }
     }
 
     public class InterstitialAd

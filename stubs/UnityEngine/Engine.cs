@@ -25,20 +25,19 @@ namespace UnityEngine
         static readonly Queue<FrameInput> inputs = new Queue<FrameInput>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static GameObject mouseTarget;
+        static int frameCount;
 
         public static readonly List<string> Errors = new List<string>();
         public static bool QuitRequested { get; internal set; }
-        public static int FrameCount { get; private set; }
         public static bool HasPendingInput => inputs.Count > 0;
 
         /// <summary>Empties the scene and the engine's state; the save folder is the given one.</summary>
         public static void Reset(string persistentDataPath, int randomSeed)
         {
             objects.Clear(); components.Clear(); pendingDestroy.Clear(); inputs.Clear(); Errors.Clear();
-            mouseTarget = null; QuitRequested = false; FrameCount = 0;
+            mouseTarget = null; QuitRequested = false; frameCount = 0;
             Input.touches.Clear(); Input.keysDown.Clear(); Input.leftButton = false; Input.mousePosition = default;
             Time.time = 0f; Time.deltaTime = 1f / 60f;
-            Screen.w = 1920; Screen.h = 1080;
             Application.persistentDataPath = persistentDataPath;
             PlayerPrefs.Reload();
             Random.rng = new System.Random(randomSeed);
@@ -82,9 +81,10 @@ namespace UnityEngine
             inputs.Enqueue(new FrameInput { button = false });
         }
 
-        /// <summary>Presses at one world point, moves the pointer to the other over some frames, releases there.</summary>
-        public static void Drag(Vector2 from, Vector2 to, int steps = 10)
+        /// <summary>Presses at one world point, moves the pointer to the other over 10 frames, releases there.</summary>
+        public static void Drag(Vector2 from, Vector2 to)
         {
+            const int steps = 10;
             FrameInput down = new FrameInput { pointer = ToScreen(from), button = true };
             down.began.Add(ToScreen(from));
             inputs.Enqueue(down);
@@ -121,7 +121,7 @@ namespace UnityEngine
             if (input.key != KeyCode.None) Input.keysDown.Add(input.key);
             if (input.pointer.HasValue) Input.mousePosition = input.pointer.Value;
             if (input.button.HasValue) Input.leftButton = input.button.Value;
-            Time.time = FrameCount * Time.deltaTime;
+            Time.time = frameCount * Time.deltaTime;
 
             List<MonoBehaviour> present = Find<MonoBehaviour>();
             foreach (MonoBehaviour b in present)
@@ -142,7 +142,7 @@ namespace UnityEngine
                 if (b.startSent && b.enabled && !b.destroyed && Live(b.gameObject)) Send(b, "Update");
 
             DestroyPending();
-            FrameCount++;
+            frameCount++;
         }
 
         static void SendToObject(GameObject go, string message)

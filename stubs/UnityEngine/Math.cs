@@ -56,19 +56,6 @@ namespace UnityEngine
         internal static Quaternion Euler(Vector3 e) =>
             AngleAxis(e.y, new Vector3(0f, 1f, 0f)) * AngleAxis(e.x, new Vector3(1f, 0f, 0f)) * AngleAxis(e.z, new Vector3(0f, 0f, 1f));
 
-        internal Vector3 eulerAngles
-        {
-            get
-            {
-                double m12 = 2 * (y * z - w * x), m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z);
-                double m02 = 2 * (x * z + w * y), m22 = 1 - 2 * (x * x + y * y);
-                double ex = Math.Asin(Math.Clamp(-m12, -1.0, 1.0)), ey = Math.Atan2(m02, m22), ez = Math.Atan2(m10, m11);
-                return new Vector3(Deg(ex), Deg(ey), Deg(ez));
-            }
-        }
-
-        static float Deg(double rad) { double d = rad * 180.0 / Math.PI % 360.0; return (float)(d < 0 ? d + 360.0 : d); }
-
         internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
@@ -105,8 +92,6 @@ namespace UnityEngine
             h /= 6f;
             H = h < 0f ? h + 1f : h;
         }
-
-        public override string ToString() => $"RGBA({r:0.###}, {g:0.###}, {b:0.###}, {a:0.###})";
     }
 
     public struct Color32

@@ -4,11 +4,11 @@ using System;
 
 namespace UnityEngine
 {
-    public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum SpriteMaskInteraction { None, VisibleInsideMask }
+    public enum TextureFormat { RGBA32 = 4 }
+    public enum FilterMode { Point, Bilinear }
     public enum TextureWrapMode { Repeat, Clamp }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+    public enum ScreenOrientation { LandscapeLeft = 3 }
 
     public class Renderer : Component
     {
@@ -35,7 +35,6 @@ namespace UnityEngine
     {
         internal int w, h;
         public int width => w;
-        public int height => h;
         public FilterMode filterMode = FilterMode.Bilinear;
         public TextureWrapMode wrapMode;
     }
@@ -80,11 +79,9 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Rect textureRect => rect;
-        internal Vector2 pivot;
-        internal float pixelsPerUnit;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture.name };
+            new Sprite { texture = texture, rect = rect, name = texture.name };
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
     }
@@ -115,9 +112,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        internal static int w = 1920, h = 1080;
-        public static int width => w;
-        public static int height => h;
+        public static int width => 1920;
+        public static int height => 1080;
         public static bool autorotateToLandscapeLeft, autorotateToLandscapeRight, autorotateToPortrait, autorotateToPortraitUpsideDown;
         public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
     }

@@ -70,20 +70,17 @@ namespace UnityEngine
         public AudioClip(string name) { this.name = name; }
     }
 
-    /// <summary>Plays nothing; records what it was asked to play.</summary>
+    /// <summary>Plays nothing; isPlaying tells whether a clip was started and not stopped.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
         internal bool playing;
-        internal float playDelay;
-        internal List<AudioClip> oneShots = new List<AudioClip>();
 
         public bool isPlaying => playing;
-        public IReadOnlyList<AudioClip> OneShots => oneShots;
 
-        public void PlayDelayed(float delay) { playing = clip != null; playDelay = delay; }
-        public void PlayOneShot(AudioClip clip) => oneShots.Add(clip);
+        public void PlayDelayed(float delay) => playing = clip != null;
+        public void PlayOneShot(AudioClip clip) { }
         public void Stop() => playing = false;
     }
 }
