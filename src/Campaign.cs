@@ -194,8 +194,8 @@ public class Campaign
         {
             lastLevel = levels[iFinalLevel];
         }
-        // A medal is given only when the final level is not completed: Gold from 0.8, Silver from
-        // 0.5, otherwise Bronze.
+        // A medal is given only when the final level is completed (its status is not NotCompleted):
+        // Gold from 0.8, Silver from 0.5, otherwise Bronze.
         if (lastLevel.GetStatus() != LevelCompleteStatus.NotCompleted)
         {
             finalHat = LevelCompleteStatus.Bronze;
