@@ -7,12 +7,12 @@ using Xunit;
 public class AdsTests
 {
     /// <summary>Starts the first duel level from its map and leaves it with Escape, back to the map.</summary>
-    static void StartAndLeave(Play p, int shownBefore, bool adExpected)
+    static void StartAndLeave(Play play, int shownBefore, bool adExpected)
     {
-        p.StartLevel(66);
+        play.StartLevel(66);
         Assert.Equal(TableState.Playing, Play.Table.GetState());
         Assert.Equal(shownBefore + (adExpected ? 1 : 0), InterstitialAd.Shown);
-        p.Key();
+        play.Key();
         Play.WaitFor(() => Engine.Find<MapBeh>()[0].GetState() == MapState.Active, 600);
     }
 
@@ -22,15 +22,15 @@ public class AdsTests
     public void InterstitialShownOnceThenLevelStarts(int framesOnMap, int startsToAd)
     {
         int requested = BannerView.Requested;
-        using var p = new Play();
+        using Play play = new Play();
         Assert.Equal(requested + 1, BannerView.Requested);
-        p.ChooseSlot(); p.Tap(2.5f, -1); Engine.Frames(60);
+        play.ChooseSlot(); play.OpenDuels();
         Engine.Frames(framesOnMap);
         int shown = InterstitialAd.Shown;
-        for (int i = 1; i < startsToAd; i++) StartAndLeave(p, shown, false);
-        StartAndLeave(p, shown, true);
+        for (int i = 1; i < startsToAd; i++) StartAndLeave(play, shown, false);
+        StartAndLeave(play, shown, true);
         // The counters start again: four more levels show no ad.
-        for (int i = 0; i < 4; i++) StartAndLeave(p, shown + 1, false);
+        for (int i = 0; i < 4; i++) StartAndLeave(play, shown + 1, false);
         Assert.Empty(Engine.Errors);
     }
 }

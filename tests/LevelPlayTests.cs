@@ -19,15 +19,20 @@ public class LevelPlayTests
         return seen;
     }
 
-    static float Gauge() => Engine.Find<ProgressGaugeBeh>().Sum(g =>
-        (float)typeof(ProgressGaugeBeh).GetField("value", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(g));
+    /// <summary>The tiles that the area's gauge shows: its fluid's length over its glass's, times the tiles it holds.</summary>
+    static float Gauge()
+    {
+        float Length(string sprite) => Play.Drawn("ProgressGaugeBeh.gaugeBaseObject").Single(r => r.sprite.name == sprite).transform.localScale.y;
+        return Length("ProgressGaugeBeh.fluidSprite") / Length("ProgressGaugeBeh.glassSprite")
+            * Engine.Find<TileBeh>()[0].brdAreaScheme.GetGaugeScheme().tilesToComplete;
+    }
 
     [Fact]
     public void GeometryShapesFillHolesNewTilesMoveInAndTheFullGaugeWinsGold()
     {
         using Play play = new Play();
         play.ChooseSlot();
-        play.OpenOriginalCampaign();
+        play.OpenCampaign(Play.OriginalSign);
         play.StartLevel(1);
         int tiles = Play.Tiles().Count;
 
@@ -36,7 +41,7 @@ public class LevelPlayTests
         play.TapTile(match.hole);
         Assert.Equal(TileState.Removing, match.shape.state);
         Assert.Equal(TileState.PartsFlyBeforeRemove, match.hole.state);
-        Assert.True(Play.WaitFor(() => Gauge() == 2f, 60)); // one for each tile, the hole's once its parts land
+        Assert.True(Play.WaitFor(() => Mathf.Abs(Gauge() - 2f) < 0.001f, 60)); // one for each tile, the hole's once its parts land
         Play.WaitFor(() => Play.Tiles().Count == tiles, 300);
         Assert.Equal(tiles, Play.Tiles().Count);
 
@@ -51,7 +56,7 @@ public class LevelPlayTests
         using Play play = new Play();
         play.ChooseSlot();
         play.Scene.Game.DebugButtonOpenAllLevels();
-        play.OpenOriginalCampaign();
+        play.OpenCampaign(Play.OriginalSign);
         play.StartLevel(29);
 
         var cut = Play.PartialMatch().Value;
@@ -78,7 +83,7 @@ public class LevelPlayTests
         using Play play = new Play();
         play.ChooseSlot();
         play.Scene.Game.DebugButtonOpenAllLevels();
-        play.OpenOriginalCampaign();
+        play.OpenCampaign(Play.OriginalSign);
         play.StartLevel(level);
         Assert.Equal(TableState.Playing, Play.Table.GetState());
         Assert.False(Engine.Find<BoardAreaBeh>().Single().IsComplete());
@@ -92,7 +97,7 @@ public class LevelPlayTests
     {
         using Play play = new Play();
         play.ChooseSlot();
-        play.OpenOriginalCampaign();
+        play.OpenCampaign(Play.OriginalSign);
         play.StartLevel(1); // Gold up to 45 s, Silver to 55 s, Bronze to 100 s.
         LevelCompleteStatus Hat() => Engine.Find<HatBeh>().Last().GetHatType();
 

@@ -44,8 +44,14 @@ public class Play : IDisposable
     /// <summary>From the main menu: Levels (free play), its map opens.</summary>
     public void OpenFreeLevels() { Tap(0, -1); Engine.Frames(60); }
 
-    /// <summary>From the main menu: Campaign, then the original campaign's sign; its map opens.</summary>
-    public void OpenOriginalCampaign() { Tap(-2.5f, -1); Engine.Frames(60); Tap(-3, 0); Engine.Frames(60); }
+    /// <summary>From the main menu: Multiplayer, the duel map opens.</summary>
+    public void OpenDuels() { Tap(2.5f, -1); Engine.Frames(60); }
+
+    /// <summary>Where the campaign signs stand (GameBeh.StartCampaignButton).</summary>
+    public static readonly Vector2 OriginalSign = new Vector2(-3f, 0f), WinterSign = new Vector2(3f, 0f), TutorialSign = new Vector2(0f, 2.5f);
+
+    /// <summary>From the main menu: Campaign, then a campaign's sign; its map opens.</summary>
+    public void OpenCampaign(Vector2 sign) { Tap(-2.5f, -1); Engine.Frames(60); Tap(sign); Engine.Frames(60); }
 
     public static TableBeh Table => Engine.Find<TableBeh>()[0];
 
@@ -76,9 +82,12 @@ public class Play : IDisposable
 
     // ---- the board ----
 
-    /// <summary>Board tiles that a tap reaches now: live, active, with their collider on and on screen.</summary>
-    public static List<TileBeh> Tiles() =>
-        Engine.Find<TileBeh>().Where(t => t.state == TileState.Active && t.GetComponent<BoxCollider2D>().enabled && !t.IsInChain()
+    /// <summary>
+    /// Board tiles that a tap reaches now: live, active, with their collider on and on screen; not moving
+    /// in a chain, unless asked (the duel's boards never stop).
+    /// </summary>
+    public static List<TileBeh> Tiles(bool inChains = false) =>
+        Engine.Find<TileBeh>().Where(t => t.state == TileState.Active && t.GetComponent<BoxCollider2D>().enabled && (inChains || !t.IsInChain())
             && Math.Abs(t.transform.position.x) < 8.5f && Math.Abs(t.transform.position.y) < 4.8f).ToList();
 
     public static List<int> Types(TileBeh t) => t.parts.Select(p => p.GetComponent<PartBeh>().type).OrderBy(x => x).ToList();
@@ -166,13 +175,25 @@ public class Play : IDisposable
         while (moves < maxMoves && Table.GetState() == TableState.Playing)
         {
             List<TileBeh> move = Move();
-            if (move == null) { Engine.Frames(30); if (Move() == null) break; continue; }
+            // No move yet: new tiles may still be on their way in.
+            for (int wait = 0; move == null && wait < 20 && Table.GetState() == TableState.Playing; wait++) { Engine.Frames(30); move = Move(); }
+            if (move == null) break;
             foreach (TileBeh t in move) TapTile(t);
             moves++;
             Engine.Frames(5);
         }
         return moves;
     }
+
+    /// <summary>
+    /// A row of digit sprites of the given prefab read as text, left to right ("1.5%", "F 0:02:30"):
+    /// digitSprites 0-9 are the digits, then the colon, the point, the percent, the flag (F) and a space.
+    /// </summary>
+    public static string Row(string prefab, float x, float y) =>
+        string.Concat(Drawn(prefab)
+            .Where(r => Mathf.Abs(r.transform.position.y - y) < 0.01f && Mathf.Abs(r.transform.position.x - x) < 1f)
+            .OrderBy(r => r.transform.position.x)
+            .Select(r => int.Parse(r.sprite.name.Split('[', ']')[1]) switch { 10 => ":", 11 => ".", 12 => "%", 13 => "F", 14 => " ", int n => n.ToString() }));
 
     /// <summary>Names of the sprites drawn by the live objects whose name starts with the given prefab's.</summary>
     public static List<SpriteRenderer> Drawn(string objectName) =>

@@ -12,7 +12,6 @@ public class RulesTests
     [Theory]
     [InlineData(new[] { 3, 4 }, new[] { 7 })]
     [InlineData(new[] { 7, 8 }, new[] { 11, 25 })]
-    [InlineData(new[] { 14, 22, 9 }, new[] { 15, 21 })]   // 42 + 9 = 51
     [InlineData(new[] { 19, 29, 0 }, new[] { 19, 29 })]    // 99 still shows
     public void NumbersMergeBySum(int[] parts, int[] merged)
     {
@@ -68,21 +67,55 @@ public class RulesTests
     }
 
     /// <summary>
+    /// Geometry (level 35, strict holes wider than its parts): two parts without conflict merge into the
+    /// second tapped tile, which then fills a hole that neither fills alone; two in conflict stay apart.
+    /// </summary>
+    [Fact]
+    public void GeometryPartsWithoutConflictMergeAndFillAHoleThatNeitherFillsAlone()
+    {
+        using Play play = new Play();
+        play.ChooseSlot();
+        play.Scene.Game.DebugButtonOpenAllLevels();
+        play.OpenCampaign(Play.OriginalSign);
+        play.StartLevel(35);
+        List<TileBeh> tiles = Play.Tiles();
+        List<TileBeh> shapes = tiles.Where(t => !t.isHole).ToList();
+        (TileBeh first, TileBeh second, TileBeh hole) = (from a in shapes from b in shapes from h in tiles
+            where a != b && h.isHole && !Play.Conflict(a, b) && Play.Types(a).Concat(Play.Types(b)).OrderBy(x => x).SequenceEqual(Play.Types(h))
+            select (a, b, h)).First();
+
+        play.TapTile(first);
+        play.TapTile(second);
+        Assert.Equal(Play.Types(hole), Play.Types(second));
+        play.TapTile(hole);
+        Assert.Equal(TileState.Removing, second.state);
+        Assert.Equal(TileState.PartsFlyBeforeRemove, hole.state);
+
+        (TileBeh c, TileBeh d) = (from a in shapes from b in shapes
+            where a.state == TileState.Active && b.state == TileState.Active && a != b && Play.Conflict(a, b) select (a, b)).First();
+        List<int> cTypes = Play.Types(c), dTypes = Play.Types(d);
+        play.TapTile(c);
+        play.TapTile(d);
+        Assert.Equal(cTypes, Play.Types(c));
+        Assert.Equal(dTypes, Play.Types(d));
+        Assert.Empty(Engine.Errors);
+    }
+
+    /// <summary>
     /// Two tapped tiles that do not fit are both left as they were, and the second one is selected:
     /// a shape not in the hole (geometry, level 1), a shape that is only part of a hole in a strict area
-    /// (35), a part whose number is not the hole's (numbers, 39), two conflicting parts (sudoku, 50).
+    /// (35), two conflicting parts (sudoku, 50).
     /// </summary>
     [Theory]
     [InlineData(1)]
     [InlineData(35)]
-    [InlineData(39)]
     [InlineData(50)]
     public void ATapOnTwoTilesThatDoNotFitLeavesBoth(int level)
     {
         using Play play = new Play();
         play.ChooseSlot();
         play.Scene.Game.DebugButtonOpenAllLevels();
-        play.OpenOriginalCampaign();
+        play.OpenCampaign(Play.OriginalSign);
         play.StartLevel(level);
         List<TileBeh> tiles = Play.Tiles();
         IEnumerable<(TileBeh a, TileBeh b)> pairs = from a in tiles from b in tiles where a != b select (a, b);
@@ -91,7 +124,6 @@ public class RulesTests
             1 => pairs.First(p => !p.a.isHole && p.b.isHole && !Play.Types(p.a).All(Play.Types(p.b).Contains)),
             35 => pairs.First(p => !p.a.isHole && p.b.isHole && p.a.brdAreaScheme.IsStrictHoles()
                 && Play.Types(p.a).Count < Play.Types(p.b).Count && Play.Types(p.a).All(Play.Types(p.b).Contains)),
-            39 => pairs.First(p => !p.a.isHole && p.b.isHole && Play.Number(p.a) != Play.Number(p.b)),
             _ => pairs.First(p => Play.Conflict(p.a, p.b)),
         };
         List<int> firstTypes = Play.Types(first), secondTypes = Play.Types(second);

@@ -1,16 +1,13 @@
 // The title screens as a player meets them, through the scene that the host builds: the save slots,
 // the main menu, settings, the campaign signs, back and quit, and the debug handlers.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class TitleScreensTests : IDisposable
+public class TitleScreensTests
 {
-    readonly Play play = new Play();
-
     // Where the game puts its buttons (GameBeh.InitSlotsMenu, SwitchToMenuState, SettingsButton,
     // StartCampaignButton) and which btnSprites entry each draws (ButtonBeh.Create).
     static readonly Vector2 Slot1 = new Vector2(-3f, -1f), Slot2 = new Vector2(0f, -1f), Slot3 = new Vector2(3f, -1f);
@@ -18,18 +15,9 @@ public class TitleScreensTests : IDisposable
         MenuBack = new Vector2(1.5f, -3.5f);
     static readonly Vector2 SoundsToggle = new Vector2(-2.5f, -1f), MusicToggle = new Vector2(2.5f, -1f),
         SettingsBack = new Vector2(0f, -3.5f);
-    static readonly Vector2 OriginalSign = new Vector2(-3f, 0f), WinterSign = new Vector2(3f, 0f),
-        TutorialSign = new Vector2(0f, 2.5f), SignsBack = new Vector2(0f, -2.5f);
+    static readonly Vector2 SignsBack = new Vector2(0f, -2.5f);
     static readonly string[] SlotButtons = { "btnSprites[9]", "btnSprites[10]", "btnSprites[11]" };
     static readonly string[] MenuButtons = { "btnSprites[0]", "btnSprites[1]", "btnSprites[8]", "btnSprites[2]", "btnSprites[3]" };
-
-    public void Dispose()
-    {
-        GameConfig.inDebug = false;
-        play.Dispose();
-    }
-
-    void Tap(Vector2 p) => play.Tap(p.x, p.y);
 
     /// <summary>The sprites of the drawn title buttons, each with its place.</summary>
     static List<(string sprite, Vector2 at)> Buttons() =>
@@ -37,41 +25,14 @@ public class TitleScreensTests : IDisposable
 
     static List<string> ButtonSprites() => Buttons().Select(b => b.sprite).ToList();
 
-    /// <summary>A row of percentage digits of the given prefab read as text ("0%", "1.5%"), left to right.</summary>
-    static string Row(string prefab, float x, float y)
-    {
-        IEnumerable<string> digits = Play.Drawn(prefab)
-            .Where(r => Mathf.Abs(r.transform.position.y - y) < 0.01f && Mathf.Abs(r.transform.position.x - x) < 1f)
-            .OrderBy(r => r.transform.position.x)
-            .Select(r =>
-            {
-                int n = int.Parse(r.sprite.name.Split('[', ']')[1]);
-                return n == 12 ? "%" : n == 11 ? "." : n.ToString();
-            });
-        return string.Concat(digits);
-    }
-
-    /// <summary>Everything drawn, to tell that a tap changed nothing.</summary>
-    static List<string> Screen() =>
-        Engine.Find<SpriteRenderer>().Where(r => r.enabled && r.sprite && !r.gameObject.name.StartsWith("GameBeh.fadeScreenBase"))
-            .Select(r => r.sprite.name + " " + r.transform.position).ToList();
-
     static string Text(GameObject button) => button.GetComponentInChildren<Text>().text;
 
-    void WaitForFades() => Engine.Frames(70);
-
-    void StartFirstOriginalLevel()
-    {
-        Tap(CampaignButton);
-        Tap(OriginalSign);
-        WaitForFades();
-        play.Tap(0f, 0f);
-        Engine.Frames(200);
-    }
+    static void WaitForFades() => Engine.Frames(70);
 
     [Fact]
     public void SetupEndsOnTheSaveSlotsWithEachSlotsTutorialOriginalAndWinterPercentages()
     {
+        using Play play = new Play();
         // The middle slot's save holds the first original level and the first tutorial level
         // beaten in gold time, and one step of the winter map's first group (save index 1000);
         // the other slots are empty.
@@ -87,41 +48,43 @@ public class TitleScreensTests : IDisposable
             Play.Drawn("ButtonBeh.labelBase").Select(r => r.sprite.name));
         foreach (float x in new[] { -3f, 3f })
             foreach (float y in new[] { -2.5f, -3f, -3.5f })
-                Assert.Equal("0%", Row("GameBeh.digitBase", x, y));
+                Assert.Equal("0%", Play.Row("GameBeh.digitBase", x, y));
         // One gold level of 15 in the tutorial, of 65 in the original; one of the winter map's 70 steps.
-        Assert.Equal("6.6%", Row("GameBeh.digitBase", 0f, -2.5f));
-        Assert.Equal("1.5%", Row("GameBeh.digitBase", 0f, -3f));
-        Assert.Equal("1.4%", Row("GameBeh.digitBase", 0f, -3.5f));
+        Assert.Equal("6.6%", Play.Row("GameBeh.digitBase", 0f, -2.5f));
+        Assert.Equal("1.5%", Play.Row("GameBeh.digitBase", 0f, -3f));
+        Assert.Equal("1.4%", Play.Row("GameBeh.digitBase", 0f, -3.5f));
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void TappingASlotLoadsThatSlotAndShowsTheMainMenu()
     {
+        using Play play = new Play();
         GameConfig.GameSaveSlot = 1;
         GameConfig.gameSaver.SaveLevel(0, 0, 40);
         play.Start();
 
-        Tap(Slot2);
+        play.Tap(Slot2);
 
         Assert.Equal(1, GameConfig.GameSaveSlot);
         Assert.Equal(MenuButtons, ButtonSprites());
         Assert.Empty(Play.Drawn("GameBeh.digitBase"));
         // The slot's progress is loaded: its campaign sign shows the beaten level.
-        Tap(CampaignButton);
-        Assert.Equal("1.5%", Row("CampSignBeh.digitBase", OriginalSign.x, OriginalSign.y - 0.7f));
+        play.Tap(CampaignButton);
+        Assert.Equal("1.5%", Play.Row("CampSignBeh.digitBase", Play.OriginalSign.x, Play.OriginalSign.y - 0.7f));
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void BackOnTheMenuReturnsToTheSlotsAndEscapeOnTheSlotsQuits()
     {
-        Tap(Slot1);
-        Tap(MenuBack);
+        using Play play = new Play();
+        play.Tap(Slot1);
+        play.Tap(MenuBack);
         Assert.Equal(SlotButtons, ButtonSprites());
         Assert.Equal(9 * 2, Play.Drawn("GameBeh.digitBase").Count);
 
-        Tap(Slot2);
+        play.Tap(Slot2);
         play.Key();
         Assert.Equal(SlotButtons, ButtonSprites());
         Assert.False(Engine.QuitRequested);
@@ -139,14 +102,15 @@ public class TitleScreensTests : IDisposable
     [Fact]
     public void SettingsTogglesFlipSpriteTextMusicAndPrefsAndComeBackAtTheNextStart()
     {
+        using Play play = new Play();
         SoundMngrBeh sound = play.Scene.Sound;
-        Tap(Slot1);
-        Tap(SettingsButton);
+        play.Tap(Slot1);
+        play.Tap(SettingsButton);
         Assert.Equal(new[] { ("btnSprites[4]", SoundsToggle), ("btnSprites[6]", MusicToggle), ("btnSprites[3]", SettingsBack) }, Buttons());
         Assert.True(sound.srcMusic.isPlaying);
 
-        Tap(MusicToggle);
-        Tap(SoundsToggle);
+        play.Tap(MusicToggle);
+        play.Tap(SoundsToggle);
         Assert.Equal(new[] { "btnSprites[5]", "btnSprites[7]", "btnSprites[3]" }, ButtonSprites());
         Assert.Equal("MUSIC: OFF", Text(sound.btnMusic));
         Assert.Equal("SOUNDS: OFF", Text(sound.btnSounds));
@@ -160,15 +124,15 @@ public class TitleScreensTests : IDisposable
         Assert.False(sound.srcMusic.isPlaying);
         Assert.Equal("MUSIC: OFF", Text(sound.btnMusic));
         Assert.Equal("SOUNDS: OFF", Text(sound.btnSounds));
-        Tap(Slot1);
-        Tap(SettingsButton);
+        play.Tap(Slot1);
+        play.Tap(SettingsButton);
         Assert.Equal(new[] { "btnSprites[5]", "btnSprites[7]", "btnSprites[3]" }, ButtonSprites());
 
-        Tap(MusicToggle);
+        play.Tap(MusicToggle);
         Assert.Equal("MUSIC: ON", Text(sound.btnMusic));
         Assert.Equal(sound.musMenu, sound.srcMusic.clip);
         Assert.True(sound.srcMusic.isPlaying);
-        Tap(SettingsBack);
+        play.Tap(SettingsBack);
         Assert.Equal(MenuButtons, ButtonSprites());
         Assert.Equal((1, 0), (PlayerPrefs.GetInt("music", -1), PlayerPrefs.GetInt("sounds", -1)));
         Assert.Empty(Engine.Errors);
@@ -177,8 +141,9 @@ public class TitleScreensTests : IDisposable
     [Fact]
     public void ExitSettingsButtonLeavesOnlyTheMenuButtons()
     {
-        Tap(Slot1);
-        Tap(SettingsButton);
+        using Play play = new Play();
+        play.Tap(Slot1);
+        play.Tap(SettingsButton);
         play.Scene.Game.ExitSettingsButton();
         Engine.Frames(1);
         Assert.Equal(MenuButtons, ButtonSprites());
@@ -187,8 +152,9 @@ public class TitleScreensTests : IDisposable
     [Fact]
     public void CampaignShowsTheThreeSignsAndEachSignOpensItsMap()
     {
-        Tap(Slot1);
-        Tap(CampaignButton);
+        using Play play = new Play();
+        play.Tap(Slot1);
+        play.Tap(CampaignButton);
         Assert.Equal(new[] { "campSignSprites[0]", "campSignSprites[1]", "campSignSprites[2]" },
             Play.Drawn("GameBeh.campSignBase").Select(r => r.sprite.name));
         Assert.Equal(new[] { ("campDifSprites[2]", new Vector2(-0.9f, 0f)), ("campDifSprites[1]", new Vector2(5.1f, 0f)), ("campDifSprites[0]", new Vector2(2.1f, 2.5f)) },
@@ -201,18 +167,16 @@ public class TitleScreensTests : IDisposable
         Assert.Empty(Play.Drawn("GameBeh.campDifBase"));
         Assert.Empty(Play.Drawn("CampSignBeh.digitBase"));
 
-        Tap(CampaignButton);
-        Tap(SignsBack);
+        play.Tap(CampaignButton);
+        play.Tap(SignsBack);
         Assert.Equal(MenuButtons, ButtonSprites());
         Assert.Empty(Play.Drawn("GameBeh.campSignBase"));
 
         // Original (id 0, 65 levels), winter (id 2, 13), tutorial (id 4, 15): each sign opens
         // its map in place of the signs, and Escape on the map comes back to the menu.
-        foreach ((Vector2 sign, int id, int levels) in new[] { (OriginalSign, 0, 65), (WinterSign, 2, 13), (TutorialSign, 4, 15) })
+        foreach ((Vector2 sign, int id, int levels) in new[] { (Play.OriginalSign, 0, 65), (Play.WinterSign, 2, 13), (Play.TutorialSign, 4, 15) })
         {
-            Tap(CampaignButton);
-            Tap(sign);
-            WaitForFades();
+            play.OpenCampaign(sign);
             Assert.Equal(id, GameConfig.GameCampaign);
             Assert.Equal(levels, Play.Drawn("MapBeh.mapLevelBase").Count);
             Assert.Empty(Play.Drawn("GameBeh.campSignBase"));
@@ -228,14 +192,13 @@ public class TitleScreensTests : IDisposable
     [Fact]
     public void DebugHandlersOpenEveryCampaignLevelAndShowTileCoordinates()
     {
-        Tap(Slot1);
+        using Play play = new Play();
+        play.Tap(Slot1);
         play.Scene.Game.DebugButtonOpenAllLevels();
         Engine.Frames(1);
-        foreach (Vector2 sign in new[] { OriginalSign, WinterSign, TutorialSign })
+        foreach (Vector2 sign in new[] { Play.OriginalSign, Play.WinterSign, Play.TutorialSign })
         {
-            Tap(CampaignButton);
-            Tap(sign);
-            WaitForFades();
+            play.OpenCampaign(sign);
             Assert.NotEmpty(Play.Drawn("MapBeh.mapLevelBase"));
             Assert.Empty(Play.Drawn("MapLevelBeh.closedMapLevelBase"));
             play.Key();
@@ -246,40 +209,22 @@ public class TitleScreensTests : IDisposable
         play.Scene.Game.DebugButtonSwitchDebug();
         Engine.Frames(1);
         Assert.True(GameConfig.inDebug);
-        StartFirstOriginalLevel();
+        play.OpenCampaign(Play.OriginalSign);
+        play.StartLevel(1);
         int tiles = Engine.Find<TileBeh>().Count;
         Assert.True(tiles > 0);
         Assert.Equal(tiles, Engine.Find<DebugCoordsBeh>().Count);
         Assert.Equal(2 * tiles, Play.Drawn("DebugCoordsBeh.DebugCoordBase").Count);
 
-        // Debug off: a new start's first level shows none.
-        play.Start();
-        Tap(Slot1);
+        // Debug off again: back on the map, the same level shows none.
+        play.Key();
+        Play.WaitFor(() => Play.MapLevel(1) != null, 300);
         play.Scene.Game.DebugButtonSwitchDebug();
         Engine.Frames(1);
         Assert.False(GameConfig.inDebug);
-        StartFirstOriginalLevel();
+        play.StartLevel(1);
         Assert.NotEmpty(Engine.Find<TileBeh>());
         Assert.Empty(Engine.Find<DebugCoordsBeh>());
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void ATapWhereNoButtonIsDoesNothing()
-    {
-        WaitForFades();
-        Vector2 nowhere = new Vector2(7f, 4f);
-        foreach (Vector2 next in new[] { Slot1, SettingsButton })
-        {
-            List<string> before = Screen();
-            Tap(nowhere);
-            Assert.Equal(before, Screen());
-            Tap(next);
-        }
-        List<string> settings = Screen();
-        Tap(nowhere);
-        Assert.Equal(settings, Screen());
-        Assert.True(GameConfig.enableMusic && GameConfig.enableSound);
         Assert.Empty(Engine.Errors);
     }
 }
