@@ -132,9 +132,7 @@ public class GameRulesNumbers : GameRules
         else
         {
             int newNumber = Random.Range(minParts, maxParts + 1);
-            // A part's value is used directly as an area index, so it only works for values 0-9.
-            TileArea tileArea = new TileArea(newNumber, areas[newNumber].GetSpriteIndex(), areas[newNumber].GetCoords());
-            tile.Add(tileArea);
+            MakeTileByNumber(ref tile, newNumber);
         }
         return isHole;
     }
@@ -196,6 +194,11 @@ public class GameRulesNumbers : GameRules
         if(newTile == null) {
             Debug.LogError("List of areas is null.");
             return;
+        }
+        // Only two digit places exist, so a number above 99 is shown as 99.
+        if (number > 99) {
+            Debug.LogError("Number beyond 0-99.");
+            number = 99;
         }
         // Example: 47 gives tens 4 and units 7, shown as areas 14 and 27; 5 gives area 5 alone.
         int tens = (int)(number / 10);

@@ -210,7 +210,7 @@ public class GameRulesSquares : GameRules
         }
 
         // Each pass consumes one whole template tile and emits up to nAreas blueprints, one per
-        // template, never leaving a single slot over.
+        // template, leaving a single slot over only after a single-template tile.
         while (nTiles > 0)
         {
             // A lone remaining slot cannot hold a multi-part tile, so generation stops rather than
@@ -228,8 +228,9 @@ public class GameRulesSquares : GameRules
                 nAreas = nTiles;
             }
             // Leaving exactly one slot would hit the check above next pass. For example nTiles 5
-            // with a 4-template tile gives nAreas 3, leaving 2.
-            if ((nTiles - nAreas) == 1)
+            // with a 4-template tile gives nAreas 3, leaving 2. A single-template tile keeps its one
+            // slot, so each pass still uses at least one.
+            if ((nTiles - nAreas) == 1 && nAreas > 1)
             {
                 nAreas--;
             }

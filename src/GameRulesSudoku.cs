@@ -225,10 +225,14 @@ public class GameRulesSudoku : GameRules
                 nSplits = nTiles;
             }
 
-            //avoid the only single split
+            //avoid the only single split; with every area of the tile already split, one split
+            //less leaves two
             if ((nTiles - nSplits) == 1)
             {
-                nSplits += 1;
+                if (nSplits < tile.Count)
+                    nSplits += 1;
+                else
+                    nSplits -= 1;
             }
 
             //создаем первые тайлы

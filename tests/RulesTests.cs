@@ -28,6 +28,42 @@ public class RulesTests
         Assert.Empty(tile);
     }
 
+    /// <summary>Numbers: a random part above 9 shows its tens and units; a hole above 99 shows 99.</summary>
+    [Theory]
+    [InlineData(15, 1, new[] { 11, 25 })]
+    [InlineData(120, -1, new[] { 19, 29 })]
+    public void NumbersRandomTilesShowTheirDigits(int number, int forceHolePart, int[] areas)
+    {
+        List<TileArea> tile = new List<TileArea>();
+        new GameRulesNumbers(digits, 0.2f, number, number, number, number).GetRandomTile(ref tile, -1, forceHolePart, 0, null, 0);
+        Assert.Equal(areas, tile.Select(a => a.area));
+    }
+
+    /// <summary>
+    /// Puzzle lists end without a hang or a throw: squares whose tiles are one template each, with two
+    /// slots; sudoku with ten slots and every tile split into all nine areas.
+    /// </summary>
+    [Fact]
+    public void PuzzleListsEndWhereTheSplitsMeetTheLastSlots()
+    {
+        GameRulesSquares squares = new GameRulesSquares(1);
+        RulesArea area = new RulesArea(0, new Vector2(0, 0));
+        area.AddConflict(0);
+        squares.AddArea(area);
+        squares.AddPartTemplate(new TileTemplate(new[] { 0 }));
+        squares.AddTileOfTemplates(new[] { 0 });
+        List<TileBlueprint> tiles = new List<TileBlueprint>();
+        System.Threading.Thread fill = new System.Threading.Thread(() => squares.FillPuzzleList(ref tiles, -1, 2, 0, null, 0, 0, 0)) { IsBackground = true };
+        fill.Start();
+        Assert.True(fill.Join(5000));
+        Assert.Single(tiles);
+
+        List<TileBlueprint> pieces = new List<TileBlueprint>();
+        new GameRulesSudoku(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 }).FillPuzzleList(ref pieces, -1, 10, 0, null, 9, 9, 0);
+        Assert.Equal(10, pieces.Count);
+        Assert.Equal(18, pieces.Sum(p => p.areas.Count));
+    }
+
     /// <summary>Sudoku: area = row * 27 + col * 9 + slot; one slot per digit line, one cell per 3x3 block.</summary>
     [Theory]
     [InlineData(0, 9 + 0, true)]      // the same slot in two blocks
