@@ -274,9 +274,8 @@ public class MapLevelBeh : MonoBehaviour
 
 
             //Save level play if needed
-            if ( GameConfig.gameSaver != null )
+            if ( GameConfig.gameSaver != null && level.IsMultiplayer() == false )
             {
-              // Unlike the time branch, this save does not check for multiplayer.
               GameConfig.gameSaver.SaveLevel(GameConfig.GameCampaign, level.index,
                                         cTime.GetComponent<LevelTimeBeh>().GetTimeInSeconds());
             }
@@ -345,6 +344,10 @@ public class MapLevelBeh : MonoBehaviour
         {
           //Move to level
           hat.GetComponent<HatBeh>().MoveToMapLevel(newHatPos, true);
+
+          //Keep the old hat; the new one falls
+          hat = fallHat;
+          fallHat = cHat;
         }
       }
     }

@@ -59,13 +59,14 @@ public class TableBeh : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// With no timer (already cleared or never created) the result counts as Exited.
+	/// With no timer (already cleared or never created) the stored result of the last level is
+	/// given: Completed, Failed or Exited.
 	/// </summary>
 	public LevelResult GetLevelResult() {
 		if (timer1) {
 			return timer1.GetComponent<TimeMeterBeh>().GetTimeResult();
 		}
-		return LevelResult.Exited;
+		return levelResult;
 	}
 
 	public DuelResult GetDuelResult() {

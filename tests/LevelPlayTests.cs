@@ -46,6 +46,7 @@ public class LevelPlayTests
         Assert.Equal(tiles, Play.Tiles().Count);
 
         Assert.Equal(new[] { TableState.Playing, TableState.Finishing, TableState.NotActive }, PlayThrough(play));
+        Assert.Equal(LevelResult.Completed, Play.Table.GetLevelResult());
         Assert.Contains(Engine.Find<HatBeh>(), h => h.GetHatType() == LevelCompleteStatus.Gold);
         Assert.Empty(Engine.Errors);
     }
@@ -110,6 +111,7 @@ public class LevelPlayTests
         Assert.Equal(LevelCompleteStatus.Bronze, Hat());
         Assert.True(Play.WaitFor(() => Play.Table.GetState() == TableState.Failing, 50 * 60));
         Assert.True(Play.WaitFor(() => Play.Table.GetState() == TableState.NotActive, 600));
+        Assert.Equal(LevelResult.Failed, Play.Table.GetLevelResult());
         Assert.NotNull(Play.MapLevel(1));
     }
 

@@ -85,6 +85,18 @@ public class MapTests
         Assert.True(Covered(96));
     }
 
+    /// <summary>A result no better than the saved one (2 s, gold): the new hat falls off and goes, the level keeps its hat.</summary>
+    [Fact]
+    public void AResultNoBetterFallsOffAndTheLevelKeepsItsHat()
+    {
+        using Play play = new Play();
+        Saved(Tutorial, 0, 2);
+        play.Start(); play.ChooseSlot(); play.OpenCampaign(Play.TutorialSign);
+        play.StartLevel(94); Win(play);
+        Assert.True(Play.WaitFor(() => Engine.Find<HatBeh>().Count == 1, 1200));
+        Assert.Equal("hat3", Hat(94));
+    }
+
     [Theory]
     [InlineData(30, "hat3")]
     [InlineData(50, "hat2")]
