@@ -1407,9 +1407,8 @@ public class BoardAreaBeh : MonoBehaviour
                 }
                 else
                 {
-                    // This goes from 0 to 1 - curtainStartColor over startingLightTime; with
-                    // 100/255 the end value is about 0.61 before it snaps to 1.
-                    newComp = (1.0f - curtainStartColor) / startingLightTime * stateTime;
+                    // This goes from curtainStartColor to 1 over startingLightTime.
+                    newComp = curtainStartColor + (1.0f - curtainStartColor) / startingLightTime * stateTime;
                 }
                 curtainLeft.GetComponent<SpriteRenderer>().color = new Color(newComp, newComp, newComp, 1);
                 curtainRight.GetComponent<SpriteRenderer>().color = new Color(newComp, newComp, newComp, 1);

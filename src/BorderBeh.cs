@@ -146,10 +146,11 @@ public class BorderBeh : MonoBehaviour
         
         if (changed)
         {
-            // Only the generated sprites are destroyed here; their textures are not, since
-            // destroying a sprite leaves its texture in place.
+            // Destroying a sprite leaves its texture in place, so the generated textures are
+            // destroyed with their sprites.
             foreach (var el in borderSprites)
             {
+                Destroy(el.texture);
                 Destroy(el);
             }
         }

@@ -186,9 +186,9 @@ public partial class GameBeh : MonoBehaviour
         palette.Add(new Color32(255, 201, 100, 255), 1.0f, 1.0f, true, true, false);
         palettes.Add(palette);
         palette = new Palette(new Color32(45, 45, 45, 255), new Color32(30, 30, 30, 255), new Color(1.0f, 1.0f, 1.0f), 7, 6, false);
-        palette.Add(new Color(40, 30, 20), 1.0f, 1.0f, true, true, false);
-        palette.Add(new Color(1, 30, 40), 1.0f, 1.0f, true, true, false);
-        palette.Add(new Color(1, 40, 30), 1.0f, 1.0f, true, true, false);
+        palette.Add(new Color32(40, 30, 20, 255), 1.0f, 1.0f, true, true, false);
+        palette.Add(new Color32(1, 30, 40, 255), 1.0f, 1.0f, true, true, false);
+        palette.Add(new Color32(1, 40, 30, 255), 1.0f, 1.0f, true, true, false);
         palettes.Add(palette);
     }
 
@@ -242,8 +242,8 @@ public partial class GameBeh : MonoBehaviour
         screenWidth = Screen.width;
         float ratio = (float)Screen.height / (float)Screen.width;
 
-        // Ratios above 0.8 plus epsilon match no branch and keep this default of 5.
-        float orthographicSize = 5;
+        // Ratios above 0.8 plus epsilon match no branch and keep this default, the largest size.
+        float orthographicSize = 7.2f;
 
         // GameConfig.epsilon lets a ratio that rounds slightly above a threshold still fall into
         // that band. The branches are tested from the smallest ratio up, so their order matters.

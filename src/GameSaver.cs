@@ -82,7 +82,7 @@ public class GameSaver
         bf.Binder = new SaveBinder();
         if (File.Exists(path))
         {
-            FileStream file = File.Open(path, FileMode.Open);
+            using FileStream file = File.Open(path, FileMode.Open);
             GameSave data = (GameSave)bf.Deserialize(file);
             file.Close();
             savesLite.Add(data);
@@ -100,7 +100,7 @@ public class GameSaver
         bf.Binder = new SaveBinder();
         if (File.Exists(path))
         {
-            FileStream file = File.Open(path, FileMode.Open);
+            using FileStream file = File.Open(path, FileMode.Open);
             GameSave data = (GameSave)bf.Deserialize(file);
             file.Close();
             saves.Add(data);

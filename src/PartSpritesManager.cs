@@ -403,7 +403,7 @@ public class PartSpritesManager
 		{
 			currSpr.Clear();
 		}
-
+		history.Clear();
 	}
 	
 	public void AddPart(Sprite shapeSprite, Sprite borderSprite)

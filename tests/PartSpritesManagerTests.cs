@@ -63,6 +63,11 @@ public class PartSpritesManagerTests
                 if (shapeCols[i].a == 0) Assert.True(part[i].a == 0 && hole[i].a == 0, "pixel " + i + " outside the shape");
             }
         }
+
+        // Clear empties the history too: the set made again counts once.
+        sprites.Clear();
+        sprites.AddPalette(0, 0, palette);
+        Assert.Equal(1, sprites.GetHistorySize());
         Assert.Empty(Engine.Errors);
     }
 }
