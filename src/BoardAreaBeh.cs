@@ -88,7 +88,7 @@ public class BoardAreaBeh : MonoBehaviour
 
         Vector2 areaStart = scheme.GetStart();
 
-        BoardCoords filedSize = scheme.GetSize();
+        BoardCoords areaSize = scheme.GetSize();
         useBorder = _useBorder;
 
         moveDir = scheme.GetMovingDir();
@@ -122,19 +122,19 @@ public class BoardAreaBeh : MonoBehaviour
         Vector2 center = scheme.GetCenter();
         transform.position = new Vector3(center.x, center.y, 0.0f);
         // The extra 0.4 in area scale leaves a margin around the tiles.
-        transform.localScale = new Vector3(filedSize.x * GameConfig.tileSizeScale + 0.4f, filedSize.y * GameConfig.tileSizeScale + 0.4f, 1.0f);
+        transform.localScale = new Vector3(areaSize.x * GameConfig.tileSizeScale + 0.4f, areaSize.y * GameConfig.tileSizeScale + 0.4f, 1.0f);
 
         if (scheme.GetAreaType() == BoardAreaType.Fading)
         {
             fadingScreen = Instantiate(areaFadeScreenBase);
             fadingScreen.transform.position = new Vector3(center.x, center.y, 0.0f);
-            fadingScreen.transform.localScale = new Vector3(filedSize.x * GameConfig.tileSizeScale, filedSize.y * GameConfig.tileSizeScale, 1.0f);
+            fadingScreen.transform.localScale = new Vector3(areaSize.x * GameConfig.tileSizeScale, areaSize.y * GameConfig.tileSizeScale, 1.0f);
             fadingScreen.GetComponent<SpriteRenderer>().color = new Color(0, 0, 0, 0);
         }
 
         if (useBorder)
         {
-            MakeBorder(areaStart, filedSize.x, filedSize.y);
+            MakeBorder(areaStart, areaSize.x, areaSize.y);
         }
 
         gauge = null;
@@ -142,38 +142,38 @@ public class BoardAreaBeh : MonoBehaviour
         if (gauging != null)
         {
             gauge = Instantiate(progressGaugeBase, new Vector3(0, 0, 0), Quaternion.identity);
-            Vector3 ldPos = (Vector3)scheme.GetStart();
+            Vector3 gaugeStart = (Vector3)scheme.GetStart();
             float gaugeLength = 0;
-            CardinalDir ldDir = CardinalDir.North;
+            CardinalDir gaugeDir = CardinalDir.North;
             // gaugeDelta pulls the gauge slightly toward the board. Its length spans from the
             // first to the last tile centre, hence size minus one.
             float gaugeDelta = -0.03f;
             switch (gauging.dir)
             {
                 case CardinalDir.North:
-                    ldPos.y = scheme.GetStart().y + filedSize.y * GameConfig.tileSizeScale + gaugeDelta;
-                    gaugeLength = (filedSize.x - 1) * GameConfig.tileSizeScale;
-                    ldDir = CardinalDir.East;
+                    gaugeStart.y = scheme.GetStart().y + areaSize.y * GameConfig.tileSizeScale + gaugeDelta;
+                    gaugeLength = (areaSize.x - 1) * GameConfig.tileSizeScale;
+                    gaugeDir = CardinalDir.East;
                     break;
                 case CardinalDir.East:
-                    ldPos.x = scheme.GetStart().x + filedSize.x * GameConfig.tileSizeScale + gaugeDelta;
-                    gaugeLength = (filedSize.y - 1) * GameConfig.tileSizeScale;
-                    ldDir = CardinalDir.North;
+                    gaugeStart.x = scheme.GetStart().x + areaSize.x * GameConfig.tileSizeScale + gaugeDelta;
+                    gaugeLength = (areaSize.y - 1) * GameConfig.tileSizeScale;
+                    gaugeDir = CardinalDir.North;
                     break;
                 case CardinalDir.South:
-                    ldPos.y = scheme.GetStart().y - GameConfig.tileSizeScale - gaugeDelta;
-                    gaugeLength = (filedSize.x - 1) * GameConfig.tileSizeScale;
-                    ldDir = CardinalDir.East;
+                    gaugeStart.y = scheme.GetStart().y - GameConfig.tileSizeScale - gaugeDelta;
+                    gaugeLength = (areaSize.x - 1) * GameConfig.tileSizeScale;
+                    gaugeDir = CardinalDir.East;
                     break;
                 case CardinalDir.West:
                 default:
-                    ldPos.x = scheme.GetStart().x - GameConfig.tileSizeScale - gaugeDelta;
-                    gaugeLength = (filedSize.y - 1) * GameConfig.tileSizeScale;
-                    ldDir = CardinalDir.North;
+                    gaugeStart.x = scheme.GetStart().x - GameConfig.tileSizeScale - gaugeDelta;
+                    gaugeLength = (areaSize.y - 1) * GameConfig.tileSizeScale;
+                    gaugeDir = CardinalDir.North;
                     break;
             }
             // South and East gauges are flagged here, to be told apart from North and West.
-            gauge.GetComponent<ProgressGaugeBeh>().Create(ldPos, gaugeLength, ldDir, gauging, (gauging.dir == CardinalDir.South || gauging.dir == CardinalDir.East), gauging.comboRules);
+            gauge.GetComponent<ProgressGaugeBeh>().Create(gaugeStart, gaugeLength, gaugeDir, gauging, (gauging.dir == CardinalDir.South || gauging.dir == CardinalDir.East), gauging.comboRules);
         }
 
         // Chains are built only when the area moves and has a real direction. A moving area with
@@ -198,10 +198,10 @@ public class BoardAreaBeh : MonoBehaviour
         if (scheme.GetAreaType() == BoardAreaType.Spring)
         {
             CardinalDir chainDirection = scheme.GetMovingDir().GetDir();
-            bool springDirVertical = (chainDirection == CardinalDir.West || chainDirection == CardinalDir.East);
+            bool moveDirHorizontal = (chainDirection == CardinalDir.West || chainDirection == CardinalDir.East);
             // The spring fail limit is the tile count along the movement axis: width for
             // east/west, height for north/south.
-            tilesShiftMax = springDirVertical ? filedSize.x : filedSize.y;
+            tilesShiftMax = moveDirHorizontal ? areaSize.x : areaSize.y;
         }
 
         state = BoardAreaState.Created;
@@ -223,11 +223,11 @@ public class BoardAreaBeh : MonoBehaviour
         Vector2 areaStart = scheme.GetStart();
 
         CardinalDir chainDirection = scheme.GetMovingDir().GetDir();
-        bool springDirVertical = (chainDirection == CardinalDir.West || chainDirection == CardinalDir.East);
+        bool moveDirHorizontal = (chainDirection == CardinalDir.West || chainDirection == CardinalDir.East);
 
-        int chainsCount = springDirVertical ? areaSize.y : areaSize.x;
+        int chainsCount = moveDirHorizontal ? areaSize.y : areaSize.x;
 
-        int chainTilesCount = springDirVertical ? areaSize.x : areaSize.y;
+        int chainTilesCount = moveDirHorizontal ? areaSize.x : areaSize.y;
 
         List<TileBlueprint> puzzList = new List<TileBlueprint>();
         if (scheme.GetFillType() == BoardAreaFill.Puzzle)
@@ -280,8 +280,8 @@ public class BoardAreaBeh : MonoBehaviour
             for (int ct = 0; ct < chainTilesCount; ct++)
             {
                 BoardCoords tileCoords = new BoardCoords(
-                        (springDirVertical ? ct : ch),
-                        (springDirVertical ? ch : ct)
+                        (moveDirHorizontal ? ct : ch),
+                        (moveDirHorizontal ? ch : ct)
                         );
                 Vector3 tilePos = new Vector3(areaStart.x + (tileCoords.x) * GameConfig.tileSizeScale,
                                             areaStart.y + (tileCoords.y) * GameConfig.tileSizeScale,
@@ -528,7 +528,7 @@ public class BoardAreaBeh : MonoBehaviour
 
         float LineThickness = 0.01f;
         BoardCoords size = scheme.GetSize();
-        float sizeX2 = (size.x / 2.0f);
+        float halfSizeX = (size.x / 2.0f);
 
         if (curtainLeft)
         {
@@ -540,11 +540,11 @@ public class BoardAreaBeh : MonoBehaviour
         }
 
         curtainLeft = Instantiate(curtainBase);
-        curtainLeft.transform.position = transform.position - new Vector3((sizeX2 - LineThickness / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
+        curtainLeft.transform.position = transform.position - new Vector3((halfSizeX - LineThickness / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
         curtainLeft.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, curtainFadedAlpha);
         curtainLeft.transform.localScale = new Vector3(LineThickness, size.y, 1.0f);
         curtainRight = Instantiate(curtainBase);
-        curtainRight.transform.position = transform.position + new Vector3((sizeX2 - LineThickness / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
+        curtainRight.transform.position = transform.position + new Vector3((halfSizeX - LineThickness / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
         curtainRight.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, curtainFadedAlpha);
         curtainRight.transform.localScale = new Vector3(LineThickness, size.y, 1.0f);
     }
@@ -562,7 +562,7 @@ public class BoardAreaBeh : MonoBehaviour
 
         float LineThickness = 0.01f;
         BoardCoords size = scheme.GetSize();
-        float sizeX2 = (size.x / 2.0f);
+        float halfSizeX = (size.x / 2.0f);
 
         if (curtainLeft)
         {
@@ -574,11 +574,11 @@ public class BoardAreaBeh : MonoBehaviour
         }
 
         curtainLeft = Instantiate(curtainBase);
-        curtainLeft.transform.position = transform.position - new Vector3((sizeX2 - LineThickness / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
+        curtainLeft.transform.position = transform.position - new Vector3((halfSizeX - LineThickness / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
         curtainLeft.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, curtainFailedAlpha);
         curtainLeft.transform.localScale = new Vector3(LineThickness, size.y, 1.0f);
         curtainRight = Instantiate(curtainBase);
-        curtainRight.transform.position = transform.position + new Vector3((sizeX2 - LineThickness / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
+        curtainRight.transform.position = transform.position + new Vector3((halfSizeX - LineThickness / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
         curtainRight.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, curtainFailedAlpha);
         curtainRight.transform.localScale = new Vector3(LineThickness, size.y, 1.0f);
     }
@@ -713,16 +713,16 @@ public class BoardAreaBeh : MonoBehaviour
             if (blueprint == null)
             {
                 blueprint = new TileBlueprint();
-                NewTileRules trRul = scheme.GetNewTileRules();
+                NewTileRules tileRules = scheme.GetNewTileRules();
                 bool isHole = GameConfig.level.rules.GetRandomTile(
                                         ref blueprint.areas, GameConfig.level.GetRulesPool(),
-                                        0, scheme.GetPool(), trRul,
+                                        0, scheme.GetPool(), tileRules,
                                         units);
                 // A holes rule other than Both overrides the random hole flag: only holes or only
                 // non-holes.
-                if (trRul != null && trRul.holesPartsRule != HolesPartsRule.Both)
+                if (tileRules != null && tileRules.holesPartsRule != HolesPartsRule.Both)
                 {
-                    isHole = trRul.holesPartsRule == HolesPartsRule.OnlyHoles;
+                    isHole = tileRules.holesPartsRule == HolesPartsRule.OnlyHoles;
                 }
                 blueprint.isHole = isHole;
             }
@@ -861,9 +861,9 @@ public class BoardAreaBeh : MonoBehaviour
     private void FillChain(TilesMoveChain chain, GameObject exceptTile)
     {
         Direction dir = chain.GetDirection();
-        BoardCoords hd = dir.ToBoardCoords();
-        hd.Normalize();
-        BoardCoords tid = chain.GetTargetCoords();
+        BoardCoords chainStep = dir.ToBoardCoords();
+        chainStep.Normalize();
+        BoardCoords targetCoords = chain.GetTargetCoords();
 
         foreach (GameObject tile in tiles)
         {
@@ -872,9 +872,9 @@ public class BoardAreaBeh : MonoBehaviour
                 // A tile joins the chain when the normalised offset from it to the chain target
                 // matches the chain direction, meaning it lies on the chain's line on the approach
                 // side.
-                BoardCoords td = tid - tile.GetComponent<TileBeh>().GetBoardCoords();
-                td.Normalize();
-                if (hd.x == td.x && hd.y == td.y)
+                BoardCoords stepToTarget = targetCoords - tile.GetComponent<TileBeh>().GetBoardCoords();
+                stepToTarget.Normalize();
+                if (chainStep.x == stepToTarget.x && chainStep.y == stepToTarget.y)
                 {
                     chain.AddTile(tile);
                 }
@@ -884,7 +884,7 @@ public class BoardAreaBeh : MonoBehaviour
 
     private TilesMoveChain FindChainForRemovedTile(GameObject tile)
     {
-        var brd = tile.GetComponent<TileBeh>().GetBoardCoords();
+        var tileCoords = tile.GetComponent<TileBeh>().GetBoardCoords();
 
         foreach (TilesMoveChain chain in chains)
         {
@@ -903,8 +903,8 @@ public class BoardAreaBeh : MonoBehaviour
         int tries = 10;
         while (tries > 0 && !dirMask.AreAllTrue())
         {
-            CardinalDir ldShiftDir = scheme.GetRandomShift(dirMask);
-            if (ldShiftDir == CardinalDir.None)
+            CardinalDir shiftDir = scheme.GetRandomShift(dirMask);
+            if (shiftDir == CardinalDir.None)
             {
                 if (dirMask.AreAllFalse())
                 {
@@ -916,17 +916,17 @@ public class BoardAreaBeh : MonoBehaviour
             TilesMoveChain chainToOverlap = null;
             foreach (TilesMoveChain chain in chains)
             {
-                ChainCollisionResult ct = chain.HasCollisionsWith(brd, ldShiftDir);
-                if (ct == ChainCollisionResult.Intersection)
+                ChainCollisionResult collision = chain.HasCollisionsWith(tileCoords, shiftDir);
+                if (collision == ChainCollisionResult.Intersection)
                 {
                     hasIntersection = true;
                     break;
                 }
-                if (ct == ChainCollisionResult.Overlap)
+                if (collision == ChainCollisionResult.Overlap)
                 {
                     chainToOverlap = chain;
                 }
-                if (ct == ChainCollisionResult.Inside)
+                if (collision == ChainCollisionResult.Inside)
                 {
                     return chain;
                 }
@@ -938,24 +938,24 @@ public class BoardAreaBeh : MonoBehaviour
                     // The chain is stopped while it is extended and refilled, so it does not
                     // advance with a partial tile list.
                     chainToOverlap.StopMoving();
-                    chainToOverlap.ExtendChain(brd, CalcTilePosition(brd));
+                    chainToOverlap.ExtendChain(tileCoords, CalcTilePosition(tileCoords));
                     FillChain(chainToOverlap, tile);
                     chainToOverlap.StartMoving();
                     return chainToOverlap;
                 }
                 else
                 {
-                    Direction ldDir = new Direction(ldShiftDir);
+                    Direction ldDir = new Direction(shiftDir);
                     BoardCoords hDir = ldDir.ToBoardCoords();
                     hDir.ChangeToOpposite();
-                    TilesMoveChain newChain = new TilesMoveChain(ldShiftDir, brd, CalcTilePosition(brd), gameObject, false, scheme.GetChainSpeed());
+                    TilesMoveChain newChain = new TilesMoveChain(shiftDir, tileCoords, CalcTilePosition(tileCoords), gameObject, false, scheme.GetChainSpeed());
                     chains.Add(newChain);
                     FillChain(newChain, tile);
                     newChain.StartMoving();
                     return newChain;
                 }
             }
-            dirMask.SetValue(ldShiftDir, true);
+            dirMask.SetValue(shiftDir, true);
             tries--;
         }
         {
@@ -1246,13 +1246,13 @@ public class BoardAreaBeh : MonoBehaviour
                     chain.StopMoving();
                     foreach (GameObject chTile in chain.tiles)
                     {
-                        var tb = chTile.GetComponent<TileBeh>();
-                        tb.Translate(new Vector3(shift.x * GameConfig.tileSizeScale, shift.y * GameConfig.tileSizeScale, 0.0f));
-                        var newCoords = tb.GetBoardCoords() + shift;
-                        bool isBeyondBoundsLeftUp = newCoords.x < 0 && shift.x < 0 || newCoords.y < 0 && shift.y < 0;
-                        bool isBeyondBoundsRightDown = newCoords.x >= scheme.GetSize().x && shift.x > 0 || newCoords.y >= scheme.GetSize().y && shift.y > 0;
-                        bool isBeyondBounds = isBeyondBoundsLeftUp || isBeyondBoundsRightDown;
-                        Vector3 chTilePos = tb.GetPosition() + GetShiftVector3();
+                        var tileBeh = chTile.GetComponent<TileBeh>();
+                        tileBeh.Translate(new Vector3(shift.x * GameConfig.tileSizeScale, shift.y * GameConfig.tileSizeScale, 0.0f));
+                        var newCoords = tileBeh.GetBoardCoords() + shift;
+                        bool isBeyondBoundsLeftDown = newCoords.x < 0 && shift.x < 0 || newCoords.y < 0 && shift.y < 0;
+                        bool isBeyondBoundsRightUp = newCoords.x >= scheme.GetSize().x && shift.x > 0 || newCoords.y >= scheme.GetSize().y && shift.y > 0;
+                        bool isBeyondBounds = isBeyondBoundsLeftDown || isBeyondBoundsRightUp;
+                        Vector3 chTilePos = tileBeh.GetPosition() + GetShiftVector3();
                         // A tile is dropped only when its board step passes the edge in the
                         // direction of travel and its drawn position, drift included, is also
                         // outside the area. Tiles that are still partly visible stay in the chain.
@@ -1262,7 +1262,7 @@ public class BoardAreaBeh : MonoBehaviour
                         }
                     }
 
-                    int ts = toDestroy.Count;
+                    int destroyedCount = toDestroy.Count;
                     foreach (var tileToDestroy in toDestroy)
                     {
                         chain.FindAndRemoveTile(tileToDestroy);
@@ -1296,7 +1296,7 @@ public class BoardAreaBeh : MonoBehaviour
 
                     if (scheme.GetAreaType() != BoardAreaType.Spring)
                     {
-                        for (int i = 0; i < ts; i++)
+                        for (int i = 0; i < destroyedCount; i++)
                         {
                             PushTileInChain(chain);
                         }
@@ -1433,7 +1433,7 @@ public class BoardAreaBeh : MonoBehaviour
             if (startingSubState == 2)
             {
                 float newScale;
-                float sizeX2 = (size.x / 2.0f);
+                float halfSizeX = (size.x / 2.0f);
                 stateTime += Time.deltaTime;
                 if (stateTime > startingMoveTime)
                 {
@@ -1447,13 +1447,13 @@ public class BoardAreaBeh : MonoBehaviour
                 {
                     // Each curtain's width shrinks linearly from half the area width. Its centre
                     // is kept so that its outer edge stays on the area border.
-                    newScale = sizeX2 - sizeX2 / startingMoveTime * stateTime;
+                    newScale = halfSizeX - halfSizeX / startingMoveTime * stateTime;
                 }
 
                 curtainLeft.transform.localScale = new Vector3(newScale, size.y, 1.0f);
-                curtainLeft.transform.position = transform.position - new Vector3((sizeX2 - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
+                curtainLeft.transform.position = transform.position - new Vector3((halfSizeX - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
                 curtainRight.transform.localScale = new Vector3(newScale, size.y, 1.0f);
-                curtainRight.transform.position = transform.position + new Vector3((sizeX2 - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
+                curtainRight.transform.position = transform.position + new Vector3((halfSizeX - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
             }
             if (startingSubState > 2)
             {
@@ -1539,15 +1539,15 @@ public class BoardAreaBeh : MonoBehaviour
 
             // Chains whose UpdateMoving returns true are cleared and removed after the loop, so
             // the list is never changed during enumeration.
-            List<TilesMoveChain> incompleteChains = new List<TilesMoveChain>();
+            List<TilesMoveChain> doneChains = new List<TilesMoveChain>();
             foreach (TilesMoveChain chain in chains)
             {
                 if (chain.UpdateMoving(Time.deltaTime))
                 {
-                    incompleteChains.Add(chain);
+                    doneChains.Add(chain);
                 }
             }
-            foreach (TilesMoveChain chain in incompleteChains)
+            foreach (TilesMoveChain chain in doneChains)
             {
                 chain.Clear();
                 chains.Remove(chain);
@@ -1577,13 +1577,13 @@ public class BoardAreaBeh : MonoBehaviour
             if (finishingSubState == 0)
             {
                 float newScale;
-                float sizeX2 = (size.x / 2.0f);
+                float halfSizeX = (size.x / 2.0f);
                 stateTime += Time.deltaTime;
                 // The finishing curtains close over finishingTimePhase1, and then all tiles are
                 // removed while hidden. After phase 2 and phase 3 delays the area is Done.
                 if (stateTime > finishingTimePhase1)
                 {
-                    newScale = sizeX2;
+                    newScale = halfSizeX;
                     stateTime -= finishingTimePhase1;
                     finishingSubState++;
 
@@ -1594,12 +1594,12 @@ public class BoardAreaBeh : MonoBehaviour
                 }
                 else
                 {
-                    newScale = sizeX2 / startingMoveTime * stateTime;
+                    newScale = halfSizeX / startingMoveTime * stateTime;
                 }
                 curtainLeft.transform.localScale = new Vector3(newScale, size.y, 1.0f);
-                curtainLeft.transform.position = transform.position - new Vector3((sizeX2 - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
+                curtainLeft.transform.position = transform.position - new Vector3((halfSizeX - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
                 curtainRight.transform.localScale = new Vector3(newScale, size.y, 1.0f);
-                curtainRight.transform.position = transform.position + new Vector3((sizeX2 - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
+                curtainRight.transform.position = transform.position + new Vector3((halfSizeX - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
             }
 
             if (finishingSubState == 1)
@@ -1643,13 +1643,13 @@ public class BoardAreaBeh : MonoBehaviour
             if (failingSubState == 0)
             {
                 float newScale;
-                float sizeX2 = (size.x / 2.0f);
+                float halfSizeX = (size.x / 2.0f);
                 stateTime += Time.deltaTime;
                 // The failing curtains close over failingTimePhase1, the tiles are removed and the
                 // shut sound plays; after failingTimePhase2 the area is Done.
                 if (stateTime > failingTimePhase1)
                 {
-                    newScale = sizeX2;
+                    newScale = halfSizeX;
                     stateTime -= failingTimePhase1;
                     failingSubState++;
 
@@ -1661,12 +1661,12 @@ public class BoardAreaBeh : MonoBehaviour
                 }
                 else
                 {
-                    newScale = sizeX2 / failingTimePhase1 * stateTime;
+                    newScale = halfSizeX / failingTimePhase1 * stateTime;
                 }
                 curtainLeft.transform.localScale = new Vector3(newScale, size.y, 1.0f);
-                curtainLeft.transform.position = transform.position - new Vector3((sizeX2 - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
+                curtainLeft.transform.position = transform.position - new Vector3((halfSizeX - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
                 curtainRight.transform.localScale = new Vector3(newScale, size.y, 1.0f);
-                curtainRight.transform.position = transform.position + new Vector3((sizeX2 - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
+                curtainRight.transform.position = transform.position + new Vector3((halfSizeX - newScale / 2.0f) * GameConfig.tileSizeScale, 0.0f, 0.0f);
             }
 
             if (failingSubState == 1)
