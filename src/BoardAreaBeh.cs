@@ -945,9 +945,6 @@ public class BoardAreaBeh : MonoBehaviour
                 }
                 else
                 {
-                    Direction ldDir = new Direction(shiftDir);
-                    BoardCoords hDir = ldDir.ToBoardCoords();
-                    hDir.ChangeToOpposite();
                     TilesMoveChain newChain = new TilesMoveChain(shiftDir, tileCoords, CalcTilePosition(tileCoords), gameObject, false, scheme.GetChainSpeed());
                     chains.Add(newChain);
                     FillChain(newChain, tile);
@@ -1503,8 +1500,7 @@ public class BoardAreaBeh : MonoBehaviour
                                     bool isSolved = true;
                                     foreach (GameObject part1 in tile1.GetComponent<TileBeh>().parts)
                                     {
-                                        PartBeh pr1 = part1.GetComponent<PartBeh>();
-                                        int hintedType = pr1.type;
+                                        int hintedType = part1.GetComponent<PartBeh>().type;
                                         bool hintFound = false;
                                         foreach (GameObject part2 in tile2.GetComponent<TileBeh>().parts)
                                         {
