@@ -486,11 +486,11 @@ public class TileBeh : MonoBehaviour
         }
 
         if (fading > 0.0f) {
-            Color test_col = GetComponent<SpriteRenderer>().color;
-            GetComponent<SpriteRenderer>().color = new Color(test_col.r, test_col.g, test_col.b, 1.0f - fading);
-            foreach (GameObject tilePart in parts) {
-                Color part_col = tilePart.GetComponent<SpriteRenderer>().color;
-                tilePart.GetComponent<SpriteRenderer>().color = new Color(part_col.r, part_col.g, part_col.b, 1.0f - fading);
+            Color tile_col = GetComponent<SpriteRenderer>().color;
+            GetComponent<SpriteRenderer>().color = new Color(tile_col.r, tile_col.g, tile_col.b, 1.0f - fading);
+            foreach (GameObject curPart in parts) {
+                Color part_col = curPart.GetComponent<SpriteRenderer>().color;
+                curPart.GetComponent<SpriteRenderer>().color = new Color(part_col.r, part_col.g, part_col.b, 1.0f - fading);
             }
         }
 
@@ -506,8 +506,8 @@ public class TileBeh : MonoBehaviour
                 transform.localScale *= 1 - Time.deltaTime * 0.8f;
                 float val = removeTime / removeFullTime;
                 GetComponent<SpriteRenderer>().color = new Color(val, val, val, val);
-                foreach (GameObject tilePart in parts) {
-                    tilePart.GetComponent<SpriteRenderer>().color = new Color(val, val, val, val);
+                foreach (GameObject curPart in parts) {
+                    curPart.GetComponent<SpriteRenderer>().color = new Color(val, val, val, val);
                 }
                 removeTime = removeTime - Time.deltaTime;
             }
