@@ -494,8 +494,7 @@ public class TilesMoveChain
 
 			if(!done) allDone = false;
 
-			Vector3 newPrevPos = currTile.GetComponent<TileBeh>().GetPosition() - dir.ToVector3()*GameConfig.tileSizeScale;
-			prevPos = newPrevPos;
+			prevPos = currTile.GetComponent<TileBeh>().GetPosition() - dir.ToVector3()*GameConfig.tileSizeScale;
 		}
 
 		// Only a non-stable chain finishes, stopping its tiles and moving to Done, after which
