@@ -180,7 +180,7 @@ public class Campaign
             }
             else
             {
-                int currTime = (int)level.GetCompleteTime();
+                int currTime = level.GetCompleteTime();
                 finalTime += currTime;
                 procent += level.GetCompleteProcent(currTime);
             }
@@ -213,23 +213,23 @@ public class Campaign
         // progress too; the medal above is still based on the level percent.
         if (campMap != null)
         {
-            int level = 0;
+            int unitCount = 0;
             int progr = 0;
             foreach (CampProgress el in campMap.progress)
             {
                 progr += el.GetFullProgress();
-                level += el.units.Count;
+                unitCount += el.units.Count;
             }
             // This also gives 1 when the map has no units at all, since 0 equals 0.
-            if (level == progr)
+            if (unitCount == progr)
             {
                 procent = 1f;
             }
             else
             {
-                if (level > 0 && progr > 0)
+                if (unitCount > 0 && progr > 0)
                 {
-                    procent = (float)progr / (float)level;
+                    procent = (float)progr / unitCount;
                 }
                 else
                 {
@@ -401,7 +401,7 @@ public class CampProgress
     {
         if (levels.Contains(iLvl))
         {
-            return (float)(progress + delayed) / (float)(units.Count);
+            return (float)(progress + delayed) / units.Count;
         }
         return -1;
     }
@@ -448,14 +448,14 @@ public class CampMapProgress
     public void LevelComplete(int index,int value)
     {
         ClearLastProgress();
-        foreach (var level in progress)
+        foreach (var group in progress)
         {
-            if (level.levels.Contains(index))
+            if (group.levels.Contains(index))
             {
-                int newVal = level.MakeProgress(value);
+                int newVal = group.MakeProgress(value);
                 if (newVal > 0)
                 {
-                    lastProgress.Add(level);
+                    lastProgress.Add(group);
                     lastProgressValue.Add(newVal);
                 }
             }
@@ -467,10 +467,10 @@ public class CampMapProgress
         int cnt = 0;
         foreach (var el in progress)
         {
-            float tmp = el.GetLevelProgress(iLvl);
-            if (tmp != -1)
+            float groupProgress = el.GetLevelProgress(iLvl);
+            if (groupProgress != -1)
             {
-                res += tmp;
+                res += groupProgress;
                 cnt++;
             }
         }
