@@ -270,14 +270,14 @@ public class CampMapBeh : MonoBehaviour {
 				// (+1, -0.5), starting at x = -8.
 				Vector3 basePos = new Vector3(startX + baseX + j * 1f,
 					startY + baseY + j * 0.5f, 0f);
-				GameObject obj = Instantiate(tileBase);
-				obj.transform.position = basePos;
+				GameObject objTile = Instantiate(tileBase);
+				objTile.transform.position = basePos;
 				// snow is always 0 here, so every tile starts with the plain sprite and dark
 				// color; snow is added only through ProgressMap.
-				obj.GetComponent<SpriteRenderer>().sprite = snow == 0 ? sprites[iMain] : snowSprites[iMain];
-				obj.GetComponent<SpriteRenderer>().color = snow == 0 ? darkColor : snowColor;
-				obj.GetComponent<SpriteRenderer>().sortingOrder = sortOrder;
-				campMap.Add(obj);
+				objTile.GetComponent<SpriteRenderer>().sprite = snow == 0 ? sprites[iMain] : snowSprites[iMain];
+				objTile.GetComponent<SpriteRenderer>().color = snow == 0 ? darkColor : snowColor;
+				objTile.GetComponent<SpriteRenderer>().sortingOrder = sortOrder;
+				campMap.Add(objTile);
 			}
 		}
 
@@ -299,16 +299,16 @@ public class CampMapBeh : MonoBehaviour {
 			for (int j = 0; j < mapSizeX; j++) {
 				CampMapTile tile = mapTiles[j + i * mapSizeX];
 				int iMain = tile.iMain;
-				int snow = (int)UnityEngine.Random.Range(0, 2);
+				int snow = UnityEngine.Random.Range(0, 2);
 				snow = 1;
 				Vector3 basePos = new Vector3(startX + baseX + j * 1f,
 					startY + baseY + j * 0.5f, 0f);
-				GameObject obj = Instantiate(tileBase);
-				obj.transform.position = basePos;
-				obj.GetComponent<SpriteRenderer>().sprite = snow == 0 ? sprites[iMain] : snowSprites[iMain];
-				obj.GetComponent<SpriteRenderer>().color = snow == 0 ? darkColor : snowColor;
-				obj.GetComponent<SpriteRenderer>().sortingOrder = sortOrder;
-				campMap.Add(obj);
+				GameObject objTile = Instantiate(tileBase);
+				objTile.transform.position = basePos;
+				objTile.GetComponent<SpriteRenderer>().sprite = snow == 0 ? sprites[iMain] : snowSprites[iMain];
+				objTile.GetComponent<SpriteRenderer>().color = snow == 0 ? darkColor : snowColor;
+				objTile.GetComponent<SpriteRenderer>().sortingOrder = sortOrder;
+				campMap.Add(objTile);
 				if (tile.iLight != -1) {
 					if (tile.iLight >= lightSprites.Length) {
 						Debug.LogError("Light index is out of range. " + tile.iLight);
@@ -502,10 +502,10 @@ public class CampMapBeh : MonoBehaviour {
 	private void ProgressMap(CampProgress prog, bool onlyDelayed) {
 		float startX = -mapSizeX + 1;
 		float startY = 0;
-		int iFrom = (onlyDelayed == false) ? 0 : (int)prog.GetProgress();
-		int iTo = (int)prog.GetFullProgress();
+		int iFrom = (onlyDelayed == false) ? 0 : prog.GetProgress();
+		int iTo = prog.GetFullProgress();
 		if (onlyDelayed == false)
-			iTo = (int)prog.GetProgress();
+			iTo = prog.GetProgress();
 		for (int iUnit = iFrom; iUnit < iTo; iUnit++) {
 			// This only logs; an index outside range still throws on the next line.
 			if (iUnit > prog.units.Count - 1 || iUnit < 0) {
@@ -577,8 +577,8 @@ public class CampMapBeh : MonoBehaviour {
 		float startX = -mapSizeX + 1;
 		float startY = 0;
 		foreach (CampProgress prog in lastProgress) {
-			int iFrom = (int)prog.GetProgress();
-			int iTo = (int)prog.GetFullProgress();
+			int iFrom = prog.GetProgress();
+			int iTo = prog.GetFullProgress();
 			for (int iUnit = iFrom; iUnit < iTo; iUnit++) {
 				CampProgressUnit punit = prog.units[iUnit];
 				foreach (int ind in punit.indexes) {
