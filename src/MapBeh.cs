@@ -138,13 +138,13 @@ public class MapBeh : MonoBehaviour {
 
             // We have a couple of sprites that are common to all maps of a specific campaign type,
             // and we can also specify sprites for specific campaigns
-            int i_sprite = 0;
+            int iSprite = 0;
             // A bad sprite index logs an error and falls back to sprite 0 instead of throwing.
             if (level.iMapSprite < 0 || level.iMapSprite >= mapLevelSprites.Length)
                 Debug.LogError("Sprite index " + level.iMapSprite + " of level is outside of the sprites array.");
             else
-                i_sprite = level.iMapSprite;
-            mapLevel.GetComponent<SpriteRenderer>().sprite = mapLevelSprites[i_sprite];
+                iSprite = level.iMapSprite;
+            mapLevel.GetComponent<SpriteRenderer>().sprite = mapLevelSprites[iSprite];
 
             mapLevel.GetComponent<MapLevelBeh>().Create(campaign, level, gameObject, levelsToOpen.Contains(level),
                             slideScreen.GetComponent<SlideScreenBeh>().Click,
@@ -197,14 +197,14 @@ public class MapBeh : MonoBehaviour {
 
         int time = 0;
         float progress = 0;
-        LevelCompleteStatus status_ = LevelCompleteStatus.NotCompleted;
-        campaign.GetTimeAndProgress(out time, out progress, out status_);
+        LevelCompleteStatus finalHat = LevelCompleteStatus.NotCompleted;
+        campaign.GetTimeAndProgress(out time, out progress, out finalHat);
         if (campaign.Count() > 0 && campaign.ShowFinalScore()) {
             finalScore = Instantiate(finalScoreBase);
             finalScore.GetComponent<FinalScoreBeh>().Create(progress,
                                                             time,
                                                             new Vector3(xMaxShift - xShift + 3, 0, 0),
-                                                            status_,
+                                                            finalHat,
                                                             campaign.GetId());
         }
 
