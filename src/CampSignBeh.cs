@@ -28,10 +28,10 @@ public class CampSignBeh : MonoBehaviour {
 		campaign = camp;
 		pressFunc = newPressFunc;
 
-		int curScore = 0;
+		int finalTime = 0;
 		float progress = 0f;
 		LevelCompleteStatus complete = LevelCompleteStatus.NotCompleted;
-		campaign.GetTimeAndProgress(out curScore, out progress, out complete);
+		campaign.GetTimeAndProgress(out finalTime, out progress, out complete);
 		AddProcentDigits(pos + new Vector3(0f, -0.7f, 0f), 1f, progress, new Color32(255, 255, 255, 255));
 
 		// The badge is shown for any completion status other than NotCompleted.
