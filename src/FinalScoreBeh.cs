@@ -50,18 +50,18 @@ public class FinalScoreBeh : MonoBehaviour
         List<int> digits = new List<int>();
         // Splits seconds into h:mm:ss. Example: 3725 gives 1:02:05. Hours are not zero-padded, and
         // 100 hours or more shows only the last two digits.
-        int hour = (int)(time / 3600);
-        int minute = (int)((time - hour * 3600) / 60);
+        int hour = time / 3600;
+        int minute = (time - hour * 3600) / 60;
         int sec = time - (hour * 3600) - (minute * 60);
         // The line starts with a flag icon and a space before the time.
         digits.Add(flagIndex);
         digits.Add(spaceIndex);
         if (hour >= 10)
         {
-            int a = (int)(hour / 10);
-            digits.Add(a);
-            int b = hour - (a * 10);
-            digits.Add(b);
+            int tens = hour / 10;
+            digits.Add(tens);
+            int ones = hour - (tens * 10);
+            digits.Add(ones);
         }
         else
         {
@@ -70,10 +70,10 @@ public class FinalScoreBeh : MonoBehaviour
         digits.Add(colonIndex);
         if (minute >= 10)
         {
-            int a = (int)(minute / 10);
-            digits.Add(a);
-            int b = minute - (a * 10);
-            digits.Add(b);
+            int tens = minute / 10;
+            digits.Add(tens);
+            int ones = minute - (tens * 10);
+            digits.Add(ones);
         }
         else
         {
@@ -83,10 +83,10 @@ public class FinalScoreBeh : MonoBehaviour
         digits.Add(colonIndex);
         if (sec >= 10)
         {
-            int a = (int)(sec / 10);
-            digits.Add(a);
-            int b = sec - (a * 10);
-            digits.Add(b);
+            int tens = sec / 10;
+            digits.Add(tens);
+            int ones = sec - (tens * 10);
+            digits.Add(ones);
         }
         else
         {
@@ -106,11 +106,11 @@ public class FinalScoreBeh : MonoBehaviour
                 return;
             }
 
-            var obj = GameObject.Instantiate(digitBase);
-            obj.GetComponent<SpriteRenderer>().sprite = digitSprites[digit];
-            obj.transform.position = new Vector3(shift, position.y + timeVerShift, position.z);
-            obj.transform.localScale = new Vector3(scale, scale, scale);
-            timeObjs.Add(obj);
+            var objDigit = GameObject.Instantiate(digitBase);
+            objDigit.GetComponent<SpriteRenderer>().sprite = digitSprites[digit];
+            objDigit.transform.position = new Vector3(shift, position.y + timeVerShift, position.z);
+            objDigit.transform.localScale = new Vector3(scale, scale, scale);
+            timeObjs.Add(objDigit);
 
             shift += GameConfig.digitWidth * scale;
         }
@@ -127,11 +127,11 @@ public class FinalScoreBeh : MonoBehaviour
                 return;
             }
 
-            var obj = GameObject.Instantiate(digitBase);
-            obj.GetComponent<SpriteRenderer>().sprite = digitSprites[digit];
-            obj.transform.position = new Vector3(shift, position.y + procVerShift, position.z);
-            obj.transform.localScale = new Vector3(scale, scale, scale);
-            procentObjs.Add(obj);
+            var objDigit = GameObject.Instantiate(digitBase);
+            objDigit.GetComponent<SpriteRenderer>().sprite = digitSprites[digit];
+            objDigit.transform.position = new Vector3(shift, position.y + procVerShift, position.z);
+            objDigit.transform.localScale = new Vector3(scale, scale, scale);
+            procentObjs.Add(objDigit);
 
             shift += GameConfig.digitWidth * scale;
         }
