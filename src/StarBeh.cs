@@ -200,10 +200,10 @@ public class StarBeh : MonoBehaviour {
                     // Alpha is the remaining distance to the last waypoint over wayLen: 1 at
                     // start, 0 on arrival; it can exceed 1 when the star begins farther out than
                     // that.
-                    float ownColor = (wayPoints[wayPoints.Count - 1].point - transform.position).magnitude / wayLen;
-                    gameObject.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, ownColor);
+                    float alpha = (wayPoints[wayPoints.Count - 1].point - transform.position).magnitude / wayLen;
+                    gameObject.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, alpha);
                     if (shadow != null) {
-                        shadow.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, ownColor);
+                        shadow.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, alpha);
                     }
                 }
             }
