@@ -46,23 +46,23 @@ public class TileMaterial
         MatPalette matPalette = new MatPalette();
 
         // 밑그림 스프라이트 만들기.
-        Rect p = empty.rect;
+        Rect emptyRect = empty.rect;
         // CopyTexture copies the whole source texture, so the new texture must match its size and
         // format; this assumes the empty sprite fills its texture.
-        Texture2D emptyTexture = new Texture2D(Mathf.FloorToInt(p.width), Mathf.FloorToInt(p.height), empty.texture.format, false);
+        Texture2D emptyTexture = new Texture2D(Mathf.FloorToInt(emptyRect.width), Mathf.FloorToInt(emptyRect.height), empty.texture.format, false);
         Graphics.CopyTexture(empty.texture, emptyTexture);
 
-        Rect rect = new Rect(0, 0, p.width, p.height);
-        Color32 ccc = (Color32)newPalette.GetUnderColor();
-        Color32[] aCols = emptyTexture.GetPixels32();
-        for (int iii = 0; iii < aCols.Length; iii++)
+        Rect rect = new Rect(0, 0, emptyRect.width, emptyRect.height);
+        Color32 underColor = (Color32)newPalette.GetUnderColor();
+        Color32[] emptyCols = emptyTexture.GetPixels32();
+        for (int i = 0; i < emptyCols.Length; i++)
         {
             // Only pure white pixels take the palette's under colour, and alpha keeps the palette
             // colour's value; any other pixel is left as drawn.
-            if (aCols[iii].r == 255 && aCols[iii].g == 255 && aCols[iii].b == 255)
-                aCols[iii] = ccc;
+            if (emptyCols[i].r == 255 && emptyCols[i].g == 255 && emptyCols[i].b == 255)
+                emptyCols[i] = underColor;
         }
-        emptyTexture.SetPixels32(aCols);
+        emptyTexture.SetPixels32(emptyCols);
         emptyTexture.Apply();
         Sprite emptySprite = Sprite.Create(emptyTexture, rect, new Vector2(0.5f, 0.5f));
         emptySprite.texture.Apply();
@@ -73,29 +73,29 @@ public class TileMaterial
         Color32[] mainCols = baseSprite.texture.GetPixels32();
         Rect rect_all = baseSprite.rect;
         Rect rect_all_new = new Rect(0, 0, rect_all.width, rect_all.height);
-        int iWidth = (int)(rect_all_new.width * rect_all_new.height);
-        int xxx = (int)rect_all.x;
-        int yyy = (int)rect_all.y;
-        int plus = (int)rect_all_new.width;
+        int pixelCount = (int)(rect_all_new.width * rect_all_new.height);
+        int srcX = (int)rect_all.x;
+        int srcY = (int)rect_all.y;
+        int width = (int)rect_all_new.width;
         // One buffer is reused for every colour; each pass overwrites all width*height entries
         // before SetPixels32, so no stale pixels carry over.
-        Color32[] cols = new Color32[iWidth];
-        for (int ii = 0; ii < newPalette.Count(); ii++)
+        Color32[] cols = new Color32[pixelCount];
+        for (int iColor = 0; iColor < newPalette.Count(); iColor++)
         {
             Texture2D texture = new Texture2D(Mathf.FloorToInt(rect_all.width), Mathf.FloorToInt(rect_all.height), baseSprite.texture.format, false);
-            HSVColor hsv = newPalette.GetHSVColor(ii);
+            HSVColor hsv = newPalette.GetHSVColor(iColor);
 
-            for (int iii = 0; iii < (int)rect_all_new.yMax; iii++)
+            for (int y = 0; y < (int)rect_all_new.yMax; y++)
             {
                 // Row offset into the whole source texture: baseSprite may be an atlas region, so
                 // its rect x/y shift every read. A 32x32 sprite at (64,16) in a 256-wide texture
                 // reads row 0 from index 16*256+64 = 4160.
-                int old_loc = (int)((iii + yyy) * baseSprite.texture.width + xxx);
-                int new_loc = (int)(iii * plus);
-                for (int jjj = 0; jjj < (int)rect_all_new.xMax; jjj++)
+                int old_loc = (y + srcY) * baseSprite.texture.width + srcX;
+                int new_loc = y * width;
+                for (int x = 0; x < (int)rect_all_new.xMax; x++)
                 {
-                    Color32 col_old = mainCols[old_loc + jjj];
-                    cols[new_loc + jjj] = (Color32)hsv.GetChangedColor(col_old);
+                    Color32 col_old = mainCols[old_loc + x];
+                    cols[new_loc + x] = (Color32)hsv.GetChangedColor(col_old);
                 }
             }
 
