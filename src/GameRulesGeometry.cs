@@ -470,39 +470,39 @@ public class GameRulesGeometry : GameRules
                 }
             }
 
-            int newIndex2 = -1;
+            int chosenIndex = -1;
             if (newTileRules != null && newTileRules.poolBeh != PoolBehavior.Random)
             {
                 // A chance of exactly 1 skips the random draw so the balancing rule always
                 // applies.
-                float randomVal = newTileRules.poolBehChance == 1 ? 0 : Random.Range((float)0, (float)1);
+                float randomVal = newTileRules.poolBehChance == 1 ? 0 : Random.Range(0f, 1f);
                 if (randomVal < newTileRules.poolBehChance)
                 {
                     if ((newTileRules.poolBeh == PoolBehavior.BalancePool || newTileRules.poolBeh == PoolBehavior.UnbalancePool)
                              && prefAreas.Count > 0)
                     {
-                        newIndex2 = areas.IndexOf(prefAreas[Random.Range(0, prefAreas.Count)]);
+                        chosenIndex = areas.IndexOf(prefAreas[Random.Range(0, prefAreas.Count)]);
                     }
                     // Common and rare picks apply only to the first area; later areas fall back to
                     // preferred or random choices.
                     if (i == 0 && newTileRules.poolBeh == PoolBehavior.AddCommon && commonArea != null)
                     {
-                        newIndex2 = areas.IndexOf(commonArea);
+                        chosenIndex = areas.IndexOf(commonArea);
                     }
                     if (i == 0 && newTileRules.poolBeh == PoolBehavior.AddRare && rareArea != null)
                     {
-                        newIndex2 = areas.IndexOf(rareArea);
+                        chosenIndex = areas.IndexOf(rareArea);
                     }
                 }
             }
 
-            if (newIndex2 == -1)
+            if (chosenIndex == -1)
             {
                 // When every candidate was removed by conflicts, the tile stays with fewer areas
                 // than asked.
                 if (areasPool.Count == 0)
                     return;
-                newIndex2 = areasPool[Random.Range(0, areasPool.Count)];
+                chosenIndex = areasPool[Random.Range(0, areasPool.Count)];
             }
 
             bool areaHasConflict = false;
@@ -511,7 +511,7 @@ public class GameRulesGeometry : GameRules
                 bool newAreaHasTileConflict = false;
                 for (int j = 0; j < areas[currTileArea.area].CountConflicts(); j++)
                 {
-                    if (areas[newIndex2].HasConflict(areas[currTileArea.area].GetConflict(j)))
+                    if (areas[chosenIndex].HasConflict(areas[currTileArea.area].GetConflict(j)))
                     {
                         newAreaHasTileConflict = true;
                         break;
@@ -519,7 +519,7 @@ public class GameRulesGeometry : GameRules
                 }
                 // Repeated areas and conflicting areas are dropped silently, so a tile can end up
                 // with fewer than nRandomAreas areas.
-                if (newIndex2 == currTileArea.area || newAreaHasTileConflict == true)
+                if (chosenIndex == currTileArea.area || newAreaHasTileConflict == true)
                 {
                     areaHasConflict = true;
                     break;
@@ -528,7 +528,7 @@ public class GameRulesGeometry : GameRules
 
             if (areaHasConflict == false)
             {
-                TileArea tileArea = new TileArea(newIndex2, areas[newIndex2].GetSpriteIndex(), areas[newIndex2].GetCoords());
+                TileArea tileArea = new TileArea(chosenIndex, areas[chosenIndex].GetSpriteIndex(), areas[chosenIndex].GetCoords());
                 tile.Add(tileArea);
             }
         }
