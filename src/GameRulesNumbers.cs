@@ -201,8 +201,8 @@ public class GameRulesNumbers : GameRules
             number = 99;
         }
         // Example: 47 gives tens 4 and units 7, shown as areas 14 and 27; 5 gives area 5 alone.
-        int tens = (int)(number / 10);
-        int units = (int)(number % 10);
+        int tens = number / 10;
+        int units = number % 10;
         // Negative numbers give negative units and are shown as digit 0.
         if (units < 0 || units > 9) {
             Debug.LogError("Units beyond 0-9.");
