@@ -86,7 +86,7 @@ public class GameRulesSudoku : GameRules
             {
                 for (int i = 0; i < 9; i++)
                 {
-                    RulesArea ra = new RulesArea(digits[i], new Vector2(((float)col - 1) * spriteShift, ((float)row - 1) * spriteShift));
+                    RulesArea ra = new RulesArea(digits[i], new Vector2((col - 1) * spriteShift, (row - 1) * spriteShift));
 
                     // Ids 1 to 9 stand for the digit slot i, shared by every block.
                     ra.AddConflict(i + 1); //vertical and horizontal lines
