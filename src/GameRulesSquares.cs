@@ -292,7 +292,7 @@ public class GameRulesSquares : GameRules
         } else
         {
             TileTemplate rndTemplate = null;
-            List<TileTemplate> currentTemplate = isHole ? holeTemplates : partTemplates;
+            List<TileTemplate> templateList = isHole ? holeTemplates : partTemplates;
 
             // Template choice driven by usage statistics. BalancePool reads the opposite kind
             // (holes vs parts) so it picks templates already used on the other side.
@@ -301,12 +301,12 @@ public class GameRulesSquares : GameRules
                 List<TileTemplate> commonTemplates = new List<TileTemplate>(); //now I don't count how much areas can fold with the conflicts
                 // Seed both extremes with the first template so AddCommon and AddRare always have
                 // a candidate.
-                TileTemplate mostCommonTemplate = currentTemplate[0];
+                TileTemplate mostCommonTemplate = templateList[0];
                 int maxCommonTemplStats = CalcTemplateStats(mostCommonTemplate, iTablePool, isHole);
                 TileTemplate rareTemplate = mostCommonTemplate;
                 int minRareTemplStats = maxCommonTemplStats;
 
-                foreach (TileTemplate temp in currentTemplate)
+                foreach (TileTemplate temp in templateList)
                 {
                     int templStats = CalcTemplateStats(temp, iTablePool, (newTileRules.poolBeh == PoolBehavior.BalancePool ? !isHole : isHole));
 
@@ -362,7 +362,7 @@ public class GameRulesSquares : GameRules
             // Unbalance, or when poolBeh is Random.
             if (rndTemplate == null)
             {
-                rndTemplate = currentTemplate[Random.Range(0, currentTemplate.Count)];
+                rndTemplate = templateList[Random.Range(0, templateList.Count)];
             }
 
             rndTemplate.IncUsed();
@@ -402,28 +402,28 @@ public class GameRulesSquares : GameRules
 
             for (int i = 0; i < count; i++)
             {
-                RulesArea temp = iAreasPool >= 0 ? areas[pools[iAreasPool].GetAreaIndex(i, units)] : areas[i];
-                int templStats = isHole ? temp.stats.GetHoles(iTablePool) : temp.stats.GetParts(iTablePool);
+                RulesArea currArea = iAreasPool >= 0 ? areas[pools[iAreasPool].GetAreaIndex(i, units)] : areas[i];
+                int areaStats = isHole ? currArea.stats.GetHoles(iTablePool) : currArea.stats.GetParts(iTablePool);
                 // The opposite kind of count, used so BalancePool favours areas already used on
                 // the other side.
-                int templStatsNeg = isHole ? temp.stats.GetParts(iTablePool) : temp.stats.GetHoles(iTablePool); //for balancing
+                int areaStatsNeg = isHole ? currArea.stats.GetParts(iTablePool) : currArea.stats.GetHoles(iTablePool); //for balancing
 
-                if ((newTileRules.poolBeh == PoolBehavior.BalancePool && templStatsNeg > 0) || (newTileRules.poolBeh == PoolBehavior.UnbalancePool && templStats > 0))
+                if ((newTileRules.poolBeh == PoolBehavior.BalancePool && areaStatsNeg > 0) || (newTileRules.poolBeh == PoolBehavior.UnbalancePool && areaStats > 0))
                 {
-                    commonAreas.Add(temp);
+                    commonAreas.Add(currArea);
                 }
 
                 //statistic for common and rare tiles
-                if (newTileRules.poolBeh == PoolBehavior.AddCommon && templStats > maxCommonAreaStats)
+                if (newTileRules.poolBeh == PoolBehavior.AddCommon && areaStats > maxCommonAreaStats)
                 {
-                    maxCommonAreaStats = templStats;
-                    mostCommonArea = temp;
+                    maxCommonAreaStats = areaStats;
+                    mostCommonArea = currArea;
                 }
 
-                if (newTileRules.poolBeh == PoolBehavior.AddRare && templStats < minRareAreaStats)
+                if (newTileRules.poolBeh == PoolBehavior.AddRare && areaStats < minRareAreaStats)
                 {
-                    minRareAreaStats = templStats;
-                    rareArea = temp;
+                    minRareAreaStats = areaStats;
+                    rareArea = currArea;
                 }
             }
         }
