@@ -188,8 +188,8 @@ public class BorderBeh : MonoBehaviour
         float currTileY = ySize * GameConfig.tileSizeScale + start.y;
         // Vertical centre of the column; for ySize 4 it is 1.5 tiles above start.y, the midpoint
         // of rows 0 to 3.
-        float currTileZ = ((ySize / 2f) - 0.5f) * GameConfig.tileSizeScale + start.y;
-        var locFirstTile = Instantiate(borderTile, new Vector3(currTileX, currTileZ, 0), Quaternion.identity);
+        float centerTileY = ((ySize / 2f) - 0.5f) * GameConfig.tileSizeScale + start.y;
+        var locFirstTile = Instantiate(borderTile, new Vector3(currTileX, centerTileY, 0), Quaternion.identity);
         locFirstTile.GetComponent<SpriteRenderer>().sprite = rightLeft;
         // One tile stretched ySize times along y covers the whole side, so no per-row loop is
         // needed.
@@ -198,7 +198,7 @@ public class BorderBeh : MonoBehaviour
 
         //Right
         currTileX = xSize * GameConfig.tileSizeScale + start.x;
-        var locLastTile = Instantiate(borderTile, new Vector3(currTileX, currTileZ, 0), Quaternion.identity);
+        var locLastTile = Instantiate(borderTile, new Vector3(currTileX, centerTileY, 0), Quaternion.identity);
         locLastTile.GetComponent<SpriteRenderer>().sprite = upDownInverse;
         locLastTile.transform.localScale = new Vector3(1, ySize, 1);
         borders.Add(locLastTile);
