@@ -44,10 +44,10 @@ public class ColorsProgress
     {        
         // Window ends are fractional; truncation means small changes take several tiles to move to
         // the next colour.
-        int i1 = (int)(wndStart);
-        int i2 = (int)(wndEnd);
+        int firstIndex = (int)(wndStart);
+        int lastIndex = (int)(wndEnd);
 
-        return Random.Range(i1, i2 + 1); //+1: Max is exclusive 
+        return Random.Range(firstIndex, lastIndex + 1); //+1: Max is exclusive 
     }
 
     /// <summary>
