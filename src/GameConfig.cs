@@ -73,17 +73,17 @@ public class GameConfig {
         else
         {
             // Tenths, hundredths and thousandths are each truncated, not rounded.
-            int de1 = (int)(procent * 10);
-            int de2 = (int)(procent * 100 - de1 * 10);
-            int de3 = (int)(procent * 1000 - de1 * 100 - de2 * 10);
+            int tenths = (int)(procent * 10);
+            int hundredths = (int)(procent * 100 - tenths * 10);
+            int thousandths = (int)(procent * 1000 - tenths * 100 - hundredths * 10);
 
-            if (de1 > 0)
-                procSprites.Add(de1);
-            procSprites.Add(de2);
-            if (de3 > 0)
+            if (tenths > 0)
+                procSprites.Add(tenths);
+            procSprites.Add(hundredths);
+            if (thousandths > 0)
             {
-                procSprites.Add((int)11);
-                procSprites.Add(de3);
+                procSprites.Add(11);
+                procSprites.Add(thousandths);
             }
         }
         
