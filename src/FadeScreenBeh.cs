@@ -15,11 +15,11 @@ public class FadeScreenBeh : MonoBehaviour
 
     public void CreateFaded()
     {
-        // Despite the name, alpha 1 makes the screen fully covered. NotActive keeps Update from
+        // Alpha 1 makes the screen fully covered. NotActive keeps Update from
         // changing it.
-        const float invisibleAlpha = 1.0f;
+        const float opaqueAlpha = 1.0f;
         state = FadeScreenState.NotActive;
-        gameObject.GetComponent<SpriteRenderer>().color = new Color(color.r, color.g, color.b, invisibleAlpha);
+        gameObject.GetComponent<SpriteRenderer>().color = new Color(color.r, color.g, color.b, opaqueAlpha);
         // The sprite is scaled well beyond the camera's view so it covers the whole screen at any
         // aspect.
         gameObject.transform.localScale = new Vector3(Camera.main.orthographicSize * Camera.main.aspect * 20.0f + 1.0f, Camera.main.orthographicSize * 20.0f + 1.0f, 1.0f);
