@@ -77,9 +77,9 @@ public class FlyingStars
 
   public void Clear()
   {
-    foreach (GameObject sta in stars)
+    foreach (GameObject star in stars)
     {
-      Object.Destroy(sta);
+      Object.Destroy(star);
     }
 
     stars.Clear();
@@ -260,13 +260,13 @@ public class ProgressGaugeBeh : MonoBehaviour
 
       // create start and end parts
       Vector3 arrowPos;
-      Vector3 speed;
+      Vector3 arrowRotation;
       if ( isHor == true )
       {
         // create start part
         Vector3 endP = end + new Vector3(0.1f, 0f, 0f);
         arrowPos = endP + new Vector3(-0.15f, 0f, 0f);
-        speed = new Vector3(0, 0, -90f);
+        arrowRotation = new Vector3(0, 0, -90f);
 
         // Horizontal gauges also use the vertical tube prefabs, rotated to fit.
         gaugeStart = Instantiate(baseTubeStartVer, start + new Vector3(-0.1f, -0f, 0f), Quaternion.identity);
@@ -284,7 +284,7 @@ public class ProgressGaugeBeh : MonoBehaviour
         // create start and end parts
         Vector3 endP = end + new Vector3(0f, 0.1f, 0f);
         arrowPos = endP + new Vector3(0, -0.15f, 0f);
-        speed = new Vector3(0, 0, 0);
+        arrowRotation = new Vector3(0, 0, 0);
 
         gaugeStart = Instantiate(baseTubeStartVer, start + new Vector3(0f, -0.1f, 0f), Quaternion.identity);
         gaugeEnd = Instantiate(baseTubeEndVer, endP, Quaternion.identity);
@@ -299,7 +299,7 @@ public class ProgressGaugeBeh : MonoBehaviour
 
         // create arrow gauge
         arrowGauge = Instantiate(arrowBaseObject, arrowPos, Quaternion.identity);
-        arrowGauge.GetComponent<ArrowGaugeBeh>().Create(arrowPos, speed, 0.0f, scheme.arrowFallInSec, 63f, 117f);
+        arrowGauge.GetComponent<ArrowGaugeBeh>().Create(arrowPos, arrowRotation, 0.0f, scheme.arrowFallInSec, 63f, 117f);
       }
 
       //Set created
