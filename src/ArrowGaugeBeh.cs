@@ -58,8 +58,8 @@ public class ArrowGaugeBeh : MonoBehaviour
   void Update() {
     // The gauge falls by fallInSec per second and, after Maximize, rises by the difference with
     // plusChange. For example, fallInSec 0.1 gives a net rise of 0.9 per second.
-    float minus = Time.deltaTime * (plusChange - fallInSec);
-    value += minus;
+    float change = Time.deltaTime * (plusChange - fallInSec);
+    value += change;
 
     if (value < 0)
       value = 0;
