@@ -129,9 +129,9 @@ public class LevelTimeBeh : MonoBehaviour {
             Debug.LogError("More than 59 seconds.");
         }
 
-        int tenMinutes = (int)((float)minutes / 10);
+        int tenMinutes = minutes / 10;
         int minute = minutes - tenMinutes * 10;
-        int tenSeconds = (int)((float)seconds / 10);
+        int tenSeconds = seconds / 10;
         int second = seconds - tenSeconds * 10;
 
         digits[0].GetComponent<SpriteRenderer>().sprite = digitSprites[tenMinutes < 10 ? tenMinutes : 9];
@@ -182,9 +182,9 @@ public class LevelTimeBeh : MonoBehaviour {
             return;
         }
 
-        int p1Ten = (int)((float)p1 / 10);
+        int p1Ten = p1 / 10;
         int p1Single = p1 - p1Ten * 10;
-        int p2Ten = (int)((float)p2 / 10);
+        int p2Ten = p2 / 10;
         int p2Single = p2 - p2Ten * 10;
 
         if (p1Ten == 0) {
