@@ -285,12 +285,12 @@ public class TimeMeterBeh : MonoBehaviour
 		} else if (timeSpent > time1) {
 			return null;
 		}
-		GameObject levelTime2 = levelTime;
+		GameObject completeTime = levelTime;
 
 		// Same handoff as GetCompleteHat, for the time display.
 		levelTime = null;
 
-		return levelTime2;
+		return completeTime;
 	}
 
 	// Use this for initialization
