@@ -154,7 +154,7 @@ public partial class GameBeh : MonoBehaviour
             Debug.LogError("Wrong pixel value.");
             return 0;
         }
-        return (((float)pixel - 63f) / 127f) * GameConfig.tileSizeScale;
+        return ((pixel - 63f) / 127f) * GameConfig.tileSizeScale;
     }
     /// <summary>
     /// Turns a pixel position into tile coordinates. Pixel y grows downward and world y grows

@@ -113,26 +113,22 @@ public partial class GameBeh : MonoBehaviour
         {
             for (int i = 0; i < snowflakesTileSprites.Length; i++)
             {
-                Sprite bs = null;
-                GameConfig.sprites.AddPart(snowflakesTileSprites[i], bs);
+                GameConfig.sprites.AddPart(snowflakesTileSprites[i], null);
             }
 
             for (int i = 0; i < giftsTileSprites.Length; i++)
             {
-                Sprite bs = null;
-                GameConfig.sprites.AddPart(giftsTileSprites[i], bs);
+                GameConfig.sprites.AddPart(giftsTileSprites[i], null);
             }
 
             for (int i = 0; i < cookiesTileSprites.Length; i++)
             {
-                Sprite bs = null;                
-                GameConfig.sprites.AddPart(cookiesTileSprites[i], bs);
+                GameConfig.sprites.AddPart(cookiesTileSprites[i], null);
             }
 
             for (int i = 0; i < cookDecTileSprites.Length; i++)
             {
-                Sprite bs = null;
-                GameConfig.sprites.AddPart(cookDecTileSprites[i], bs);
+                GameConfig.sprites.AddPart(cookDecTileSprites[i], null);
             }
         }
 
@@ -146,7 +142,7 @@ public partial class GameBeh : MonoBehaviour
         {
             fadeScreen.GetComponent<FadeScreenBeh>().StartLightening();
 
-            map.GetComponent<MapBeh>().Create(campaigns[(int)originalCampaign]);
+            map.GetComponent<MapBeh>().Create(campaigns[originalCampaign]);
 
             Destroy(genMeter);
             genMeter = null;
@@ -317,7 +313,7 @@ public partial class GameBeh : MonoBehaviour
                 map.GetComponent<MapBeh>().Clear();
 
                 // Leaving the map resets the duel score of the current campaign.
-                campaigns[(int)GameConfig.GameCampaign].ResetDuelScore();
+                campaigns[GameConfig.GameCampaign].ResetDuelScore();
 
                 SwitchToMenuState();
             }
@@ -337,16 +333,16 @@ public partial class GameBeh : MonoBehaviour
                     DuelResult duelResult = table.GetComponent<TableBeh>().GetDuelResult(); 
                     // A blue win and a red win go to players 0 and 1; a draw adds no score.
                     if (duelResult == DuelResult.BlueWins)
-                        campaigns[(int)GameConfig.GameCampaign].IncPlayerScore(0);
+                        campaigns[GameConfig.GameCampaign].IncPlayerScore(0);
                     if (duelResult == DuelResult.RedWins)
-                        campaigns[(int)GameConfig.GameCampaign].IncPlayerScore(1);
+                        campaigns[GameConfig.GameCampaign].IncPlayerScore(1);
                 }
                 else
                 {
                     hat = table.GetComponent<TableBeh>().GetCompleteHat();
                     time = table.GetComponent<TableBeh>().GetCompleteTime();
                     
-                    if (campaigns[(int)GameConfig.GameCampaign].GetMapProgress() != null && hat != null)
+                    if (campaigns[GameConfig.GameCampaign].GetMapProgress() != null && hat != null)
                     {
                         LevelCompleteStatus status = hat.GetComponent<HatBeh>().GetHatType();
 
@@ -359,7 +355,7 @@ public partial class GameBeh : MonoBehaviour
                             else if (status == LevelCompleteStatus.Silver)
                                 indState = 2;
 
-                            campaigns[(int)GameConfig.GameCampaign].GetMapProgress().LevelComplete(GameConfig.level.index, indState);                        
+                            campaigns[GameConfig.GameCampaign].GetMapProgress().LevelComplete(GameConfig.level.index, indState);                        
                         }
                     }
                 }
