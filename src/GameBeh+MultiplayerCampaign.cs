@@ -9,7 +9,7 @@ public partial class GameBeh : MonoBehaviour {
 	/// which.
 	/// </summary>
 	void AddMultiplayerCampaign () {
-		Campaign c = new Campaign (CampaignType.Duel, 3, BackImageType.MultChild);
+		Campaign c = new Campaign (CampaignType.Duel, multiplayerCampaign, BackImageType.MultChild);
 
 		campaigns.Add (c);
 

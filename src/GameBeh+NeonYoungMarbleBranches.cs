@@ -129,7 +129,7 @@ public partial class GameBeh : MonoBehaviour {
         GaugeScheme gScheme;
         NewTileRules ntr;
 
-        chLev = new GameLevel(rules[0], -1, BackImageType.NewChild, LevelMusic.Child, new Vector3(current.x, current.y, 0), 8, 180, 165, 150);
+        chLev = new GameLevel(rules[0], fullAreaPool, BackImageType.NewChild, LevelMusic.Child, new Vector3(current.x, current.y, 0), 8, 180, 165, 150);
         chLev.AddTouchTime(180, 165, 150);
         // verShiftForAd lifts the board vertically. Only the first two young levels apply it.
         newAr = new BoardAreaScheme(palettes[1], 0, 15, new Vector2(-4.3f* GameConfig.tileSizeScale, (-3f+ verShiftForAd) * GameConfig.tileSizeScale), 10, 7, true, 0, BoardAreaFill.OneToMany,

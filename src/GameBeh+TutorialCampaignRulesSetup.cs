@@ -6,7 +6,7 @@ public partial class GameBeh : MonoBehaviour
 	private void AddTutorialCampaign(){
 		// The campaign is registered before any of its levels are added. Levels are then appended
 		// to this same instance.
-		Campaign camp = new Campaign (CampaignType.Campaign, 4, BackImageType.Hats, true, false);
+		Campaign camp = new Campaign (CampaignType.Campaign, tutorialCampaign, BackImageType.Hats, true, false);
 		campaigns.Add (camp);
 
 		GameLevel level;

@@ -11,7 +11,7 @@ public partial class GameBeh : MonoBehaviour {
 		WinterCampMap winterCampMap = new WinterCampMap ();
 		// The campaign is added to the list before its levels exist; the levels are then added to
 		// this same instance.
-		Campaign campaign = new Campaign (CampaignType.Campaign, 2, BackImageType.WinterCampMap, true, false, winterCampMap, 89);
+		Campaign campaign = new Campaign (CampaignType.Campaign, winterCampaign, BackImageType.WinterCampMap, true, false, winterCampMap, 89);
 		campaigns.Add (campaign);
 		// Every level's map marker is placed from startPos. x moves right along the path, and y
 		// offsets of +2 and +4 stack the branch levels above the main line.

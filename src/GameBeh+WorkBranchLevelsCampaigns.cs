@@ -200,7 +200,7 @@ public partial class GameBeh
   /// </summary>
   private void AddLevelsCampaign ()
   {
-    Campaign campaign = new Campaign (CampaignType.Campaign, 0, BackImageType.Hats, true, false);
+    Campaign campaign = new Campaign (CampaignType.Campaign, originalCampaign, BackImageType.Hats, true, false);
     campaigns.Add (campaign);
 
     Vector2 pos = new Vector2 (0, 0);
@@ -222,7 +222,7 @@ public partial class GameBeh
   /// </summary>
   private void AddLevelsSingle ()
   {
-    Campaign campaign = new Campaign (CampaignType.Levels, 1, BackImageType.Hats, false, false);
+    Campaign campaign = new Campaign (CampaignType.Levels, singleLevelsCampaign, BackImageType.Hats, false, false);
     campaigns.Add (campaign);
 
     // Levels in the first row sit at y = -2 and the rest at y = 2, two units apart in x.

@@ -64,13 +64,13 @@ public partial class GameBeh : MonoBehaviour {
         GameObject campSign = Instantiate(campSignBase); campSign.GetComponent<SpriteRenderer>().sprite = campSignSprites[0];
         // Each campaign sign is followed by its difficulty badge, placed about 2.1 units to its
         // right: -3 to -0.9, 3 to 5.1, 0 to 2.1. Moving a sign means moving its badge too.
-        campSign.GetComponent<CampSignBeh>().Create(new Vector3(-3f, 0f), campaigns[0], PressCampSign); campSigns.Add(campSign);
+        campSign.GetComponent<CampSignBeh>().Create(new Vector3(-3f, 0f), campaigns[originalCampaign], PressCampSign); campSigns.Add(campSign);
         campSign = Instantiate(campDifBase); campSign.GetComponent<SpriteRenderer>().sprite = campDifSprites[2]; campSign.transform.position = new Vector3(-0.9f, 0f); campSigns.Add(campSign);
         campSign = Instantiate(campSignBase); campSign.GetComponent<SpriteRenderer>().sprite = campSignSprites[1];
-        campSign.GetComponent<CampSignBeh>().Create(new Vector3(3f, 0f), campaigns[2], PressCampSign); campSigns.Add(campSign);
+        campSign.GetComponent<CampSignBeh>().Create(new Vector3(3f, 0f), campaigns[winterCampaign], PressCampSign); campSigns.Add(campSign);
         campSign = Instantiate(campDifBase); campSign.GetComponent<SpriteRenderer>().sprite = campDifSprites[1]; campSign.transform.position = new Vector3(5.1f, 0f); campSigns.Add(campSign);
         campSign = Instantiate(campSignBase); campSign.GetComponent<SpriteRenderer>().sprite = campSignSprites[2];
-        campSign.GetComponent<CampSignBeh>().Create(new Vector3(0f, 2.5f), campaigns[4], PressCampSign); campSigns.Add(campSign);
+        campSign.GetComponent<CampSignBeh>().Create(new Vector3(0f, 2.5f), campaigns[tutorialCampaign], PressCampSign); campSigns.Add(campSign);
         campSign = Instantiate(campDifBase); campSign.GetComponent<SpriteRenderer>().sprite = campDifSprites[0]; campSign.transform.position = new Vector3(2.1f, 2.5f); campSigns.Add(campSign);
         // This back button uses BackFromSettings, not BackFromMenu, so PressButton records the
         // same type as the back button on the settings screen.
