@@ -126,15 +126,15 @@ public partial class GameBeh : MonoBehaviour
 		{
 			int imagesCount = youngTileSprites.Length;
 			// Young sprites follow the simple and note sprites.
-			int currStartNote = currStart + simpleTileSprites.Length + notesTileSprites.Length;
-			if (imagesCount + currStartNote > GameConfig.sprites.Count())
+			int currStartYoung = currStart + simpleTileSprites.Length + notesTileSprites.Length;
+			if (imagesCount + currStartYoung > GameConfig.sprites.Count())
 			{
 				Debug.LogError ("Added less sprites (" + GameConfig.sprites.Count() + ") than images (" + imagesCount + ")");
 				return;
 			}
 			
 			GameRulesGeometry rules = new GameRulesGeometry (true, 2);
-			for (int i = currStartNote; i < currStartNote+imagesCount; ++i)
+			for (int i = currStartYoung; i < currStartYoung+imagesCount; ++i)
 			{
 				RulesArea rulesArea = new RulesArea (i, new Vector2 (0, 0));
 				rulesArea.AddConflict (0);
@@ -171,15 +171,15 @@ public partial class GameBeh : MonoBehaviour
 		{
 			int imagesCount = artTileSprites.Length;
 			// Art sprites follow the simple, note and young sprites.
-			int currStartNote = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length;
-			if (imagesCount + currStartNote > GameConfig.sprites.Count())
+			int currStartArt = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length;
+			if (imagesCount + currStartArt > GameConfig.sprites.Count())
 			{
 				Debug.LogError ("Added less sprites (" + GameConfig.sprites.Count() + ") than images (" + imagesCount + ")");
 				return;
 			}
 			
 			GameRulesGeometry rules = new GameRulesGeometry (true, 2);
-			for (int i = currStartNote; i < currStartNote+imagesCount; ++i)
+			for (int i = currStartArt; i < currStartArt+imagesCount; ++i)
 			{
 				RulesArea rulesArea = new RulesArea (i, new Vector2 (0, 0));
 				rulesArea.AddConflict (0);
@@ -562,10 +562,10 @@ public partial class GameBeh : MonoBehaviour
 		// digits
 		{
 			// Digit sprites follow the bases and the orange pieces.
-			int currBasicIdTile = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length;
-			int currStartParts = currBasicIdTile + spritePartsBases.Length + orangeTileSprites.Length;
+			int currStartParts = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length;
+			int currStartDigits = currStartParts + spritePartsBases.Length + orangeTileSprites.Length;
 			int imagesCount = digitsTileSprites.Length;
-			if (imagesCount + currStartParts > GameConfig.sprites.Count())
+			if (imagesCount + currStartDigits > GameConfig.sprites.Count())
 			{
 				Debug.LogError ("Added less sprites (" + GameConfig.sprites.Count() + ") than images (" + imagesCount + ")");
 				return;
@@ -574,8 +574,8 @@ public partial class GameBeh : MonoBehaviour
 			// Absolute sprite indices of the digits, in order. If digitsTileSprites is empty, the
 			// array is empty.
 			int[] iar = new int[imagesCount];
-			for (int i = currStartParts; i < currStartParts+imagesCount; ++i)
-				iar [i - currStartParts] = i;
+			for (int i = currStartDigits; i < currStartDigits+imagesCount; ++i)
+				iar [i - currStartDigits] = i;
 
 			// Four difficulty levels built on the same digit sprites. Only the third and sixth
 			// arguments change between them, from 1 to 5 and from 18 to 42, and the middle values
@@ -595,20 +595,20 @@ public partial class GameBeh : MonoBehaviour
 
 		// sudoku	
 		{
-			int currBasicIdTileStart = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length;
-			int currStartParts = currBasicIdTileStart + spritePartsBases.Length + orangeTileSprites.Length;
+			int currStartParts = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length;
+			int currStartDigits = currStartParts + spritePartsBases.Length + orangeTileSprites.Length;
 			// Sudoku sprites follow the digit sprites.
-			int currDigitsStart = currStartParts + digitsTileSprites.Length;
+			int currStartSudoku = currStartDigits + digitsTileSprites.Length;
 			int imagesCount = sudokuTileSprites.Length;
-			if (imagesCount + currDigitsStart > GameConfig.sprites.Count())
+			if (imagesCount + currStartSudoku > GameConfig.sprites.Count())
 			{
 				Debug.LogError ("Added less sprites (" + GameConfig.sprites.Count() + ") than images (" + imagesCount + ")");
 				return;
 			}
 			
 			int[] iar = new int[imagesCount];
-			for (int i = currDigitsStart; i < currDigitsStart+imagesCount; ++i)
-				iar [i - currDigitsStart] = i;
+			for (int i = currStartSudoku; i < currStartSudoku+imagesCount; ++i)
+				iar [i - currStartSudoku] = i;
 			
 			GameRulesSudoku aRules = new GameRulesSudoku (iar);
 			this.rules.Add(aRules);
@@ -995,15 +995,15 @@ public partial class GameBeh : MonoBehaviour
 			int imagesCount = finalTileSprites.Length;
 			// From here on, the start is the sum of every earlier sprite array, including nuevo.
 			// This is the order GameConfig.sprites must keep.
-			int currNuevoStart = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length + spritePartsBases.Length + orangeTileSprites.Length + digitsTileSprites.Length + sudokuTileSprites.Length + nuevoTileSprites.Length;
-			if (imagesCount + currNuevoStart > GameConfig.sprites.Count())
+			int currStartFinal = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length + spritePartsBases.Length + orangeTileSprites.Length + digitsTileSprites.Length + sudokuTileSprites.Length + nuevoTileSprites.Length;
+			if (imagesCount + currStartFinal > GameConfig.sprites.Count())
 			{
 				Debug.LogError ("Added less sprites (" + GameConfig.sprites.Count() + ") than images (" + imagesCount + ")");
 				return;
 			}
 			
 			GameRulesGeometry rules = new GameRulesGeometry (true, 2);
-			for (int i = currNuevoStart; i < currNuevoStart+imagesCount; ++i)
+			for (int i = currStartFinal; i < currStartFinal+imagesCount; ++i)
 			{
 				RulesArea rulesArea = new RulesArea (i, new Vector2 (0, 0));
 				rulesArea.AddConflict (0);
@@ -1023,15 +1023,15 @@ public partial class GameBeh : MonoBehaviour
 		// snowflakes tiles
 		{
 			int imagesCount = snowflakesTileSprites.Length;
-			int currNuevoStart = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length + spritePartsBases.Length + orangeTileSprites.Length + digitsTileSprites.Length + sudokuTileSprites.Length + nuevoTileSprites.Length + finalTileSprites.Length;
-			if (imagesCount + currNuevoStart > GameConfig.sprites.Count())
+			int currStartSnowflakes = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length + spritePartsBases.Length + orangeTileSprites.Length + digitsTileSprites.Length + sudokuTileSprites.Length + nuevoTileSprites.Length + finalTileSprites.Length;
+			if (imagesCount + currStartSnowflakes > GameConfig.sprites.Count())
 			{
 				Debug.LogError ("Added less sprites (" + GameConfig.sprites.Count() + ") than images (" + imagesCount + ")");
 				return;
 			}
 			
 			GameRulesGeometry rules = new GameRulesGeometry (true, 2);
-			for (int i = currNuevoStart; i < currNuevoStart+imagesCount; ++i)
+			for (int i = currStartSnowflakes; i < currStartSnowflakes+imagesCount; ++i)
 			{
 				RulesArea rulesArea = new RulesArea (i, new Vector2 (0, 0));
 				rulesArea.AddConflict (0);
@@ -1050,15 +1050,15 @@ public partial class GameBeh : MonoBehaviour
 		// gifts tiles
 		{
 			int imagesCount = giftsTileSprites.Length;
-			int currNuevoStart = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length + spritePartsBases.Length + orangeTileSprites.Length + digitsTileSprites.Length + sudokuTileSprites.Length + nuevoTileSprites.Length + finalTileSprites.Length + snowflakesTileSprites.Length;
-			if (imagesCount + currNuevoStart > GameConfig.sprites.Count())
+			int currStartGifts = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length + spritePartsBases.Length + orangeTileSprites.Length + digitsTileSprites.Length + sudokuTileSprites.Length + nuevoTileSprites.Length + finalTileSprites.Length + snowflakesTileSprites.Length;
+			if (imagesCount + currStartGifts > GameConfig.sprites.Count())
 			{
 				Debug.LogError ("Added less sprites (" + GameConfig.sprites.Count() + ") than images (" + imagesCount + ")");
 				return;
 			}
 			
 			GameRulesGeometry rules = new GameRulesGeometry (true, 2);
-			for (int i = currNuevoStart; i < currNuevoStart+imagesCount; ++i)
+			for (int i = currStartGifts; i < currStartGifts+imagesCount; ++i)
 			{
 				RulesArea rulesArea = new RulesArea (i, new Vector2 (0, 0));
 				rulesArea.AddConflict (0);
@@ -1083,15 +1083,15 @@ public partial class GameBeh : MonoBehaviour
 		// cookies tiles
 		{
 			int imagesCount = cookiesTileSprites.Length;
-			int currNuevoStart = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length + spritePartsBases.Length + orangeTileSprites.Length + digitsTileSprites.Length + sudokuTileSprites.Length + nuevoTileSprites.Length + finalTileSprites.Length + snowflakesTileSprites.Length + giftsTileSprites.Length;
-			if (imagesCount + currNuevoStart > GameConfig.sprites.Count())
+			int currStartCookies = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length + spritePartsBases.Length + orangeTileSprites.Length + digitsTileSprites.Length + sudokuTileSprites.Length + nuevoTileSprites.Length + finalTileSprites.Length + snowflakesTileSprites.Length + giftsTileSprites.Length;
+			if (imagesCount + currStartCookies > GameConfig.sprites.Count())
 			{
 				Debug.LogError ("Added less sprites (" + GameConfig.sprites.Count() + ") than images (" + imagesCount + ")");
 				return;
 			}
 			
 			GameRulesGeometry rules = new GameRulesGeometry (true, 2);
-			for (int i = currNuevoStart; i < currNuevoStart+imagesCount; ++i)
+			for (int i = currStartCookies; i < currStartCookies+imagesCount; ++i)
 			{
 				RulesArea rulesArea = new RulesArea (i, new Vector2 (0, 0));
 				rulesArea.AddConflict (0);
@@ -1115,15 +1115,15 @@ public partial class GameBeh : MonoBehaviour
 		{
 			// The last group. Without any pool, all cookDec pictures are used.
 			int imagesCount = cookDecTileSprites.Length;
-			int currNuevoStart = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length + spritePartsBases.Length + orangeTileSprites.Length + digitsTileSprites.Length + sudokuTileSprites.Length + nuevoTileSprites.Length + finalTileSprites.Length + snowflakesTileSprites.Length + giftsTileSprites.Length + cookiesTileSprites.Length;
-			if (imagesCount + currNuevoStart > GameConfig.sprites.Count())
+			int currStartCookDec = currStart + simpleTileSprites.Length + notesTileSprites.Length + youngTileSprites.Length + artTileSprites.Length + spritePartsBases.Length + orangeTileSprites.Length + digitsTileSprites.Length + sudokuTileSprites.Length + nuevoTileSprites.Length + finalTileSprites.Length + snowflakesTileSprites.Length + giftsTileSprites.Length + cookiesTileSprites.Length;
+			if (imagesCount + currStartCookDec > GameConfig.sprites.Count())
 			{
 				Debug.LogError ("Added less sprites (" + GameConfig.sprites.Count() + ") than images (" + imagesCount + ")");
 				return;
 			}
 			
 			GameRulesGeometry rules = new GameRulesGeometry (true, 2);
-			for (int i = currNuevoStart; i < currNuevoStart+imagesCount; ++i)
+			for (int i = currStartCookDec; i < currStartCookDec+imagesCount; ++i)
 			{
 				RulesArea rulesArea = new RulesArea (i, new Vector2 (0, 0));
 				rulesArea.AddConflict (0);
