@@ -67,8 +67,8 @@ public partial class GameBeh : MonoBehaviour
 		// This board is one row high and refills at half of defChainSpeed. It only accepts holes,
 		// while the board below only accepts parts, so the two boards have to be combined.
 		scheme = new BoardAreaScheme (palettes[0], 1, 1, new Vector2(-2.3f*GameConfig.tileSizeScale, 3f*GameConfig.tileSizeScale), 6, 1, true, 0, BoardAreaFill.Normal, defChainSpeed/2, new CardinalDirMask(false,false,true,false),0,6);
-		GaugeScheme barSchemeb0 = new GaugeScheme(CardinalDir.South, 60);
-		scheme.AddGauge (barSchemeb0);
+		GaugeScheme gauge = new GaugeScheme(CardinalDir.South, 60);
+		scheme.AddGauge (gauge);
 		// The holes-only board here is paired with the parts-only board added next.
 		NewTileRules newTileRules = new NewTileRules (HolesPartsRule.OnlyHoles);
 		scheme.AddNewTileRules (newTileRules);
@@ -92,8 +92,8 @@ public partial class GameBeh : MonoBehaviour
 		// verShiftForAd is added to the vertical offset before scaling, so the board is moved by
 		// the same amount as the other boards that use it.
 		scheme = new BoardAreaScheme (palettes[0], 0, 1, new Vector2(-4.9f*GameConfig.tileSizeScale, (-2f + verShiftForAd)*GameConfig.tileSizeScale), 5, 5, true, 0, BoardAreaFill.Normal, defChainSpeed, new CardinalDirMask(true,true,true,false));
-		GaugeScheme barSchemeb1 = new GaugeScheme(CardinalDir.East, 60);
-		scheme.AddGauge (barSchemeb1);
+		gauge = new GaugeScheme(CardinalDir.East, 60);
+		scheme.AddGauge (gauge);
 		// The two side-by-side boards split holes and parts between them. Both pass the same 0.8
 		// value to NewTileRules.
 		newTileRules = new NewTileRules (HolesPartsRule.OnlyHoles, PoolBehavior.AddRare, 0.8f);
@@ -117,8 +117,8 @@ public partial class GameBeh : MonoBehaviour
 		scheme = new BoardAreaScheme (palettes[0], 1, 0, new Vector2(-4.3f*GameConfig.tileSizeScale, -2.5f*GameConfig.tileSizeScale), 10, 6, true, 0, BoardAreaFill.Puzzle, defChainSpeed, 5, CardinalDir.North);
 		// Gauge capacity is the total tiles the board can ever show: (refill limit + rows) *
 		// columns. With a refill limit of 5 on a 10x6 board that is (5 + 6) * 10 = 110.
-		GaugeScheme barSchemeb2 = new GaugeScheme(CardinalDir.East, (scheme.GetRefillLimit()+scheme.GetSize().y)*scheme.GetSize().x);
-		scheme.AddGauge (barSchemeb2);
+		gauge = new GaugeScheme(CardinalDir.East, (scheme.GetRefillLimit()+scheme.GetSize().y)*scheme.GetSize().x);
+		scheme.AddGauge (gauge);
 		scheme.AddPaletteMask (true, new int[]{ 1, 2, 4});
 		scheme.AddPaletteMask (false, new int[]{ 0, 3, 5});
 		level.AddBoardArea (scheme);
@@ -137,15 +137,15 @@ public partial class GameBeh : MonoBehaviour
 		level.AddTouchTime (120, 105, 90);
 
 		scheme = new BoardAreaScheme (palettes [0], 1, 1, new Vector2 (-4.9f * GameConfig.tileSizeScale, (-2.5f + verShiftForAd) * GameConfig.tileSizeScale), 5, 6, true, 0, BoardAreaFill.Puzzle, defChainSpeed, 6, CardinalDir.North);
-		GaugeScheme barSchemeb3 = new GaugeScheme (CardinalDir.East, (scheme.GetRefillLimit () + scheme.GetSize ().y) * scheme.GetSize ().x);
-		scheme.AddGauge (barSchemeb3);
+		gauge = new GaugeScheme (CardinalDir.East, (scheme.GetRefillLimit () + scheme.GetSize ().y) * scheme.GetSize ().x);
+		scheme.AddGauge (gauge);
 		scheme.AddPaletteMask (true, new int[]{ 1, 2, 4 });
 		scheme.AddPaletteMask (false, new int[]{ 1, 2, 4 });
 		level.AddBoardArea (scheme);
 
 		scheme = new BoardAreaScheme (palettes [0], 1, 0, new Vector2 (1.5f * GameConfig.tileSizeScale, (-2.5f + verShiftForAd) * GameConfig.tileSizeScale), 5, 6, true, 0, BoardAreaFill.Puzzle, defChainSpeed, 6, CardinalDir.North);
-		GaugeScheme barSchemeb4 = new GaugeScheme (CardinalDir.West, (scheme.GetRefillLimit () + scheme.GetSize ().y) * scheme.GetSize ().x);
-		scheme.AddGauge (barSchemeb4);
+		gauge = new GaugeScheme (CardinalDir.West, (scheme.GetRefillLimit () + scheme.GetSize ().y) * scheme.GetSize ().x);
+		scheme.AddGauge (gauge);
 		scheme.AddPaletteMask (true, new int[]{ 0, 3, 5 });
 		scheme.AddPaletteMask (false, new int[]{ 0, 3, 5 });
 		level.AddBoardArea (scheme);
@@ -161,8 +161,8 @@ public partial class GameBeh : MonoBehaviour
 		// Here the rows and columns swap roles in the formula: (refill limit + columns) * rows,
 		// with a West refill direction. For 3 columns, 6 rows and a refill limit of 6 that gives
 		// (6 + 3) * 6 = 54.
-		GaugeScheme barSchemeb6 = new GaugeScheme (CardinalDir.North, (scheme.GetRefillLimit () + scheme.GetSize ().x) * scheme.GetSize ().y);
-		scheme.AddGauge (barSchemeb6);
+		gauge = new GaugeScheme (CardinalDir.North, (scheme.GetRefillLimit () + scheme.GetSize ().x) * scheme.GetSize ().y);
+		scheme.AddGauge (gauge);
 		scheme.AddPaletteMask (true, new int[]{ 2});
 		scheme.AddPaletteMask (false, new int[]{ 4 });
 		level.AddBoardArea (scheme);
@@ -171,16 +171,16 @@ public partial class GameBeh : MonoBehaviour
 		// Unlike its neighbours, this middle board uses (refill limit + rows) * columns with a
 		// South direction. For a refill limit of 8 on 3 columns and 6 rows that gives (8 + 6) * 3
 		// = 42.
-		GaugeScheme barSchemeb7 = new GaugeScheme (CardinalDir.North, (scheme.GetRefillLimit () + scheme.GetSize ().y) * scheme.GetSize ().x);
-		scheme.AddGauge (barSchemeb7);
+		gauge = new GaugeScheme (CardinalDir.North, (scheme.GetRefillLimit () + scheme.GetSize ().y) * scheme.GetSize ().x);
+		scheme.AddGauge (gauge);
 		scheme.AddPaletteMask (true, new int[]{ 1 });
 		scheme.AddPaletteMask (false, new int[]{ 3 });
 		level.AddBoardArea (scheme);
 
 		scheme = new BoardAreaScheme (palettes [0], 1, 3, new Vector2 (3.2f * GameConfig.tileSizeScale, (-2.5f + verShiftForAd) * GameConfig.tileSizeScale), 3, 6, true, 0, BoardAreaFill.Puzzle, defChainSpeed, 6, CardinalDir.East);
 		// Uses the same column-based formula as the West board: (6 + 3) * 6 = 54.
-		GaugeScheme barSchemeb8 = new GaugeScheme (CardinalDir.North, (scheme.GetRefillLimit () + scheme.GetSize ().x) * scheme.GetSize ().y);
-		scheme.AddGauge (barSchemeb8);
+		gauge = new GaugeScheme (CardinalDir.North, (scheme.GetRefillLimit () + scheme.GetSize ().x) * scheme.GetSize ().y);
+		scheme.AddGauge (gauge);
 		scheme.AddPaletteMask (true, new int[]{ 0 });
 		scheme.AddPaletteMask (false, new int[]{ 5 });
 		level.AddBoardArea (scheme);
@@ -193,13 +193,13 @@ public partial class GameBeh : MonoBehaviour
 		level.AddTouchTime (135, 120, 105);
 
 		scheme = new BoardAreaScheme (palettes[0], 1, 0, new Vector2 (-4.9f * GameConfig.tileSizeScale, (-2.5f+verShiftForAd)*GameConfig.tileSizeScale), 5, 6, true, 0, BoardAreaFill.Puzzle, defChainSpeed, 6, CardinalDir.North);
-		GaugeScheme barSchemeb9 = new GaugeScheme (CardinalDir.East, (scheme.GetRefillLimit () + scheme.GetSize().y) * scheme.GetSize().x);
-		scheme.AddGauge (barSchemeb9);
+		gauge = new GaugeScheme (CardinalDir.East, (scheme.GetRefillLimit () + scheme.GetSize().y) * scheme.GetSize().x);
+		scheme.AddGauge (gauge);
 		level.AddBoardArea (scheme);
 
 		scheme = new BoardAreaScheme (palettes[0], 1, 1, new Vector2 (1.5f * GameConfig.tileSizeScale, (-2.5f+verShiftForAd)*GameConfig.tileSizeScale), 5, 6, true, 0, BoardAreaFill.Puzzle, defChainSpeed, 6, CardinalDir.North);
-		GaugeScheme barSchemeb10 = new GaugeScheme (CardinalDir.West, (scheme.GetRefillLimit () + scheme.GetSize().y) * scheme.GetSize().x);
-		scheme.AddGauge (barSchemeb10);
+		gauge = new GaugeScheme (CardinalDir.West, (scheme.GetRefillLimit () + scheme.GetSize().y) * scheme.GetSize().x);
+		scheme.AddGauge (gauge);
 		level.AddBoardArea (scheme);
 
 		camp.GetLastLevel ().AddNextLevel (level);
@@ -211,8 +211,8 @@ public partial class GameBeh : MonoBehaviour
 		level.AddTouchTime (100, 90, 80);
 
 		scheme = new BoardAreaScheme (palettes[0], 1, 2, new Vector2(-3.3f*GameConfig.tileSizeScale, -2.5f*GameConfig.tileSizeScale), 8, 6, true, 0, BoardAreaFill.Normal, defChainSpeed, new CardinalDirMask(false,false,true,false));
-		GaugeScheme barSchemeb12 = new GaugeScheme (CardinalDir.East, 80);
-		scheme.AddGauge (barSchemeb12);
+		gauge = new GaugeScheme (CardinalDir.East, 80);
+		scheme.AddGauge (gauge);
 		level.AddBoardArea (scheme);
 
 		// Branches off the "860" island level through refLevel instead of the last level added, so
@@ -223,8 +223,8 @@ public partial class GameBeh : MonoBehaviour
 		level = new GameLevel (rules[0], 20, BackImageType.Tutorial, LevelMusic.Neon, new Vector3(pos.x + 2, pos.y + 2, 0),102,100f, 90f, 80f);
 		level.AddTouchTime (100, 90, 80);
 		scheme = new BoardAreaScheme (palettes[18], 1, 24, new Vector2(-3.3f*GameConfig.tileSizeScale, (-3f+verShiftForAd)*GameConfig.tileSizeScale), 8, 7, true, 0, BoardAreaFill.OneToMany, defChainSpeed, new CardinalDirMask(false,false,true,false));
-		GaugeScheme barSchemeb13 = new GaugeScheme (CardinalDir.East, 110);
-		scheme.AddGauge (barSchemeb13);
+		gauge = new GaugeScheme (CardinalDir.East, 110);
+		scheme.AddGauge (gauge);
 		newTileRules = new NewTileRules (HolesPartsRule.OnlyParts, PoolBehavior.BalancePool);
 		scheme.AddNewTileRules (newTileRules);
 		scheme.AddPaletteMask (true, new int[]{ 0});
@@ -238,8 +238,8 @@ public partial class GameBeh : MonoBehaviour
 		level = new GameLevel (rules[0], 20, BackImageType.Tutorial, LevelMusic.Neon, new Vector3(pos.x + 4, pos.y + 2, 0),105,140f, 120f, 110f);
 		level.AddTouchTime (140, 120, 110);
 		scheme = new BoardAreaScheme (palettes[0], 0, 2, new Vector2(-3.3f*GameConfig.tileSizeScale, 3.0f*GameConfig.tileSizeScale), 8, 1, true, 0, BoardAreaFill.Normal, defChainSpeed/2, new CardinalDirMask(true,true,true,true),0,8);
-		GaugeScheme barSchemeb14 = new GaugeScheme (CardinalDir.South, 80);
-		scheme.AddGauge (barSchemeb14);
+		gauge = new GaugeScheme (CardinalDir.South, 80);
+		scheme.AddGauge (gauge);
 		newTileRules = new NewTileRules (HolesPartsRule.OnlyHoles, PoolBehavior.Random);
 		scheme.AddNewTileRules (newTileRules);
 		level.AddBoardArea (scheme);
@@ -259,8 +259,8 @@ public partial class GameBeh : MonoBehaviour
 		level = new GameLevel (rules[0], 21, BackImageType.Tutorial, LevelMusic.Neon, new Vector3(pos.x, pos.y, 0),106,180f, 165f, 150f);
 		level.AddTouchTime (180, 165, 150);
 		scheme = new BoardAreaScheme (palettes[0], 1, 0, new Vector2(-4.3f*GameConfig.tileSizeScale, -2.5f*GameConfig.tileSizeScale), 10, 6, true, 0, BoardAreaFill.Puzzle, defChainSpeed, 8, CardinalDir.South, 0.2f);
-		GaugeScheme barSchemeb15 = new GaugeScheme (CardinalDir.East, (scheme.GetRefillLimit () + scheme.GetSize().y) * scheme.GetSize().x);
-		scheme.AddGauge (barSchemeb15);
+		gauge = new GaugeScheme (CardinalDir.East, (scheme.GetRefillLimit () + scheme.GetSize().y) * scheme.GetSize().x);
+		scheme.AddGauge (gauge);
 		// Spring levels add an acceleration per unit on top of the 0.2 value given to the scheme.
 		// The spring-controls level uses ten times this rate, 0.01.
 		scheme.AddSpringAcceleratePerUnit (0.001f);
@@ -280,8 +280,8 @@ public partial class GameBeh : MonoBehaviour
 
 		scheme = new BoardAreaScheme (palettes[0], 1, 1, new Vector2(-3.3f*GameConfig.tileSizeScale, -2.5f*GameConfig.tileSizeScale), 8, 6, true, 0, BoardAreaFill.Normal, defChainSpeed, new CardinalDirMask(false,false,true,false));
 		// This is the only gauge with extra settings: true, 0.6 and 2.
-		GaugeScheme barSchemeb16 = new GaugeScheme (CardinalDir.East, 20, true, 0.6f, 2f);
-		scheme.AddGauge (barSchemeb16);
+		gauge = new GaugeScheme (CardinalDir.East, 20, true, 0.6f, 2f);
+		scheme.AddGauge (gauge);
 		level.AddBoardArea (scheme);
 
 		camp.GetLastLevel ().AddNextLevel (level);
@@ -293,8 +293,8 @@ public partial class GameBeh : MonoBehaviour
 		level.AddTouchTime (140, 120, 105);
 
 		scheme = new BoardAreaScheme (palettes[0], 1, 3, new Vector2(-3.3f*GameConfig.tileSizeScale, -2.5f*GameConfig.tileSizeScale), 8, 6, true, 0, BoardAreaFill.Puzzle, defChainSpeed, 10, CardinalDir.North, 0.2f);
-		GaugeScheme barSchemeb17 = new GaugeScheme (CardinalDir.East, (scheme.GetRefillLimit () + scheme.GetSize().y) * scheme.GetSize().x);
-		scheme.AddGauge (barSchemeb17);
+		gauge = new GaugeScheme (CardinalDir.East, (scheme.GetRefillLimit () + scheme.GetSize().y) * scheme.GetSize().x);
+		scheme.AddGauge (gauge);
 		scheme.AddSpringAcceleratePerUnit (0.01f);
 		level.AddBoardArea (scheme);
 
