@@ -1653,7 +1653,7 @@ public class BoardAreaBeh : MonoBehaviour
                     {
                         tile.GetComponent<TileBeh>().RemoveTile(false, false, true);
                     }
-                    GameConfig.soundMng.GetComponent<SoundMngrBeh>().PlayFailShut1();
+                    GameConfig.soundMng.GetComponent<SoundMngrBeh>().PlayFailShut2();
                 }
                 else
                 {

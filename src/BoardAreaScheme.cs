@@ -629,7 +629,7 @@ public class BoardAreaScheme
         return gauge;
     }
 
-    public bool DeleteOufOfSight()
+    public bool DeleteOutOfSight()
     {
         return deleteOutOfSight;
     }

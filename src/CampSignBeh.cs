@@ -45,13 +45,13 @@ public class CampSignBeh : MonoBehaviour {
 	}
 		
 	private void AddProcentDigits(Vector3 pos, float scale, float value, Color color) {
-		List<int> diggitsProcent = new List<int>();
-		GameConfig.ProcentToDigits(diggitsProcent, value);
+		List<int> digitsProcent = new List<int>();
+		GameConfig.ProcentToDigits(digitsProcent, value);
 		// Centres the row of digits on pos.x: the first digit sits half a digit width to the right
 		// of the left edge of the whole row.
-		float startX = pos.x - GameConfig.digitWidth * scale * diggitsProcent.Count / 2f + 
+		float startX = pos.x - GameConfig.digitWidth * scale * digitsProcent.Count / 2f + 
 			GameConfig.digitWidth * scale / 2f;
-		foreach (int dig in diggitsProcent) {
+		foreach (int dig in digitsProcent) {
 			// Stops at the first bad digit, leaving any digits already placed.
 			if (dig < 0 || dig >= digitSprites.Length) {
 				Debug.LogError("Index of digit is out of range.");
@@ -65,7 +65,7 @@ public class CampSignBeh : MonoBehaviour {
 			digits.Add(objDigit);
 			startX += GameConfig.digitWidth * scale;
 		}
-		diggitsProcent.Clear();
+		digitsProcent.Clear();
 	}
 
 	private void Clear() {

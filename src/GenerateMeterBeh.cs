@@ -57,7 +57,7 @@ public class GenerateMeterBeh : MonoBehaviour
         Destroy(hint);
     }
 
-    public float GetProccesTime()
+    public float GetProcessTime()
     {
         return Time.time - startTime;
     }

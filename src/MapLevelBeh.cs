@@ -44,7 +44,7 @@ public class MapLevelBeh : MonoBehaviour
 
     //Data
     private static float openTimeFull = 3.5f;
-    private static float completeHatHeigt = 0.9f;
+    private static float completeHatHeight = 0.9f;
     private static float levelTimeVerShift = -0.65f;
     private static float hatSoundDelay = 0.8f;
     private static float progressVerShift = -0.8f;
@@ -105,7 +105,7 @@ public class MapLevelBeh : MonoBehaviour
           //Create complete hat
           hat = Instantiate(hatBase);
           hat.GetComponent<HatBeh>().Create(level.GetStatus(), transform.position +
-                                              new Vector3(0.0f, completeHatHeigt, 0.0f),
+                                              new Vector3(0.0f, completeHatHeight, 0.0f),
                                               level.GetHatRotation(), true, GameConfig.GameCampaign);
 
           //Create complete level time
@@ -317,7 +317,7 @@ public class MapLevelBeh : MonoBehaviour
         hat = cHat;
 
         //Position and rotation
-        Vector3 newHatPos = transform.position + new Vector3(0.0f, completeHatHeigt, 0.0f);
+        Vector3 newHatPos = transform.position + new Vector3(0.0f, completeHatHeight, 0.0f);
 
         //Set hat rotation
         hat.GetComponent<HatBeh>().SetRotationOnLevel(level.GetHatRotation());

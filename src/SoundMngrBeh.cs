@@ -152,17 +152,14 @@ public class SoundMngrBeh : MonoBehaviour {
         }
     }
 
-    /// <summary>
-    /// This plays sndFailShut2; PlayFailShut2 plays sndFailShut1.
-    /// </summary>
-    public void PlayFailShut1() {
+    public void PlayFailShut2() {
         if (GameConfig.enableSound) {
             srcEffects.volume = GameConfig.volumeMain;
             srcEffects.PlayOneShot(sndFailShut2);
         }
     }
 
-    public void PlayFailShut2() {
+    public void PlayFailShut1() {
         if (GameConfig.enableSound) {
             srcEffects.volume = GameConfig.volumeMain;
             srcEffects.PlayOneShot(sndFailShut1);

@@ -541,7 +541,7 @@ public class TableBeh : MonoBehaviour {
 					curtainHeight = fullCurtainHeight;
 					stateTime -= failingTimePhase1;
 					failingSubState += 1;
-					soundMng.GetComponent<SoundMngrBeh>().PlayFailShut2();
+					soundMng.GetComponent<SoundMngrBeh>().PlayFailShut1();
 				} else {
 					curtainHeight = ((fullCurtainHeight / failingTimePhase1) * stateTime);
 				}

@@ -439,7 +439,7 @@ public class TileBeh : MonoBehaviour
         return (inChain);
     }
 
-    public void PostpondRemoving() {
+    public void PostponeRemoving() {
         postponedRemoving = true;
     }
 
